@@ -1,0 +1,9 @@
+namespace CoreBE
+{
+    public enum eDireccion
+    {
+        Entrada,
+        EntradaSalida,
+        Salida
+    }
+}

@@ -1,0 +1,212 @@
+using Insurance.Bl.Aseguradora;
+using Insurance.Bl.Asociados;
+using Insurance.Models.Aseguradora;
+using Insurance.Models.Asociados;
+using Insurance.Utils;
+using Resources;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+
+namespace Insurance.Controllers.Aseguradora
+{
+    [AuthorizeSession(RolType.Administrator)]
+    public class AseguradoraController : Controller
+    {
+        public ActionResult Aseguradora()
+        {
+
+            var lstAseguradora = new List<AseguradoraModel>();
+            try
+            {
+                // Obtenemos lista de aseguradora
+                var bl = new AseguradoraBl();
+                lstAseguradora = bl.GetAseguradoraList();
+            }
+            catch (Exception)
+            {
+
+            }
+
+            return View(lstAseguradora);
+        }
+
+        [HttpPost]
+        public ActionResult PostAseguradora()
+        {
+            var lstAsociado = new List<AsociadosModel>();
+            try
+            {
+                //Obtenemos lista de asociados
+                var bl = new AsociadosBl();
+                lstAsociado = bl.GetAsociadosList();
+            }
+            catch (Exception)
+            {
+
+                throw;
+            }
+
+            return PartialView("_PostAseguradora", lstAsociado);
+        }
+
+        [HttpPost]
+        public ActionResult PutAseguradora(int id)
+        {
+            var lstAseguradora = new List<AseguradoraModel>();
+            var model = new AseguradoraModel();
+
+            // Obtenemos todas las aseguradoras
+            var bl = new AseguradoraBl();
+            lstAseguradora = bl.GetAseguradoraList();
+            //Obtenermos la aseguradora que se quiere editar
+            model = lstAseguradora.Find(x => x.idInsurer.Equals(id));
+
+            return PartialView("_PutAseguradora", model);
+        }
+
+        [HttpPost]
+        public JsonResult SaveAseguradora(FormCollection formCollection, string IptNameAddAseguradora, string IptCodeAddAseguradora, string IptMailAddAseguradora, string IptPhoneAddAseguradora)
+        {
+            bool isSuccessUser = true;
+            var messageResult = string.Empty;
+            var model = new AseguradoraModel();
+            var idUser = Int32.Parse(System.Web.HttpContext.Current.Session["idUser"].ToString());
+            try
+            {
+                model.active = true;
+                model.code = IptCodeAddAseguradora;
+                model.email = IptMailAddAseguradora;
+                model.name = IptNameAddAseguradora;
+                model.phone = IptPhoneAddAseguradora;
+
+                if (Request != null)
+                {
+
+                    // Imagen PDF
+                    var fileFile1 = Request.Files["file1"];
+
+                    var excelUpload = HttpContext.Request.Files["IptFilecsv"];
+
+                    if (excelUpload != null)
+                    {
+                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(excelUpload.FileName));
+                        excelUpload.SaveAs(filePath);
+                        model.filecsvByte = System.IO.File.ReadAllBytes(filePath);
+                        System.IO.File.Delete(filePath);
+                    }
+
+                    // Guardar Aseguradora
+                    var bl = new AseguradoraBl();
+                    isSuccessUser = bl.PostAseguradora(model, fileFile1, excelUpload, idUser);
+                    if (isSuccessUser) messageResult = ResourceMsgs.MsgSaveSuccess; else messageResult = ResourceMsgs.MsgSaveFail;
+                }
+
+            }
+            catch (Exception)
+            {
+                isSuccessUser = false;
+                messageResult = ResourceMsgs.MsgError;
+            }
+            return Json(new
+            {
+                finalizado = isSuccessUser,
+                mensaje = messageResult
+            }, JsonRequestBehavior.AllowGet);
+
+        }
+
+        [HttpPost]
+        public ActionResult SaveEditAseguradora(FormCollection formCollection, string IptNameEditAseguradora, string IptCodeEditAseguradora, string IptMailEditAseguradora, string IptPhoneEditAseguradora, string ItpActive, string IptIdInsurer)
+        {
+            var model = new AseguradoraModel();
+            var isSuccessUser = true;
+            var messageResult = string.Empty;
+            var idUser = Int32.Parse(System.Web.HttpContext.Current.Session["idUser"].ToString());
+            try
+            {
+                // Obtenemos la imagen
+                model.logoFile = Request.Form["IptImageInsurance"];
+                model.code = IptCodeEditAseguradora;
+                model.email = IptMailEditAseguradora;
+                model.name = IptNameEditAseguradora;
+                model.phone = IptPhoneEditAseguradora;
+                model.active = ItpActive == "on" ? true : false;
+                model.idInsurer = Int32.Parse(IptIdInsurer);
+
+                var valIsNullfile = Request.Form["IptPutFileLastCsv"];
+
+                if (Request != null)
+                {
+                    // Imagen PDF
+                    var fileFile1 = Request.Files["file1Put"];
+
+                    var excelUpload = HttpContext.Request.Files["IptFilecsv"];
+
+                    // Verificamos si se guardara/actualizara archivo
+                    if (fileFile1 != null && fileFile1.ContentLength > 0 && !string.IsNullOrEmpty(fileFile1.FileName))
+                    {
+                        string fileName = fileFile1.FileName;
+                        string fileContentType = fileFile1.ContentType;
+                        byte[] fileBytes = new byte[fileFile1.ContentLength];
+                        var data = fileFile1.InputStream.Read(fileBytes, 0, Convert.ToInt32(fileFile1.ContentLength));
+                        model.file1 = fileBytes;
+                    }
+                    else
+                    {
+                        var lstAseguradora = new List<AseguradoraModel>();
+                        var modelUpload = new AseguradoraModel();
+
+                        // Obtenemos todas las aseguradoras
+                        var blgetLas = new AseguradoraBl();
+                        lstAseguradora = blgetLas.GetAseguradoraList();
+                        //Obtenermos el archivo anterior
+                        modelUpload = lstAseguradora.Find(x => x.idInsurer.Equals(model.idInsurer));
+
+                        model.file1 = modelUpload.file1;
+                    }
+
+                    if (excelUpload.ContentLength > 0)
+                    {
+                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(excelUpload.FileName));
+                        excelUpload.SaveAs(filePath);
+                        model.filecsvByte = System.IO.File.ReadAllBytes(filePath);
+                        System.IO.File.Delete(filePath);
+                    }
+                    else
+                    {
+                        var lstAseguradora = new List<AseguradoraModel>();
+                        var modelUpload = new AseguradoraModel();
+
+                        // Obtenemos todas las aseguradoras
+                        var blgetLas = new AseguradoraBl();
+                        lstAseguradora = blgetLas.GetAseguradoraList();
+                        //Obtenermos el excel anterior
+                        modelUpload = lstAseguradora.Find(x => x.idInsurer.Equals(model.idInsurer));
+
+                        model.filecsvByte = modelUpload.filecsvByte;
+
+                    }
+
+                    // Guardamos Aseguradora
+                    var bl = new AseguradoraBl();
+                    isSuccessUser = bl.PutAseguradora(model, excelUpload, idUser);
+                    if (isSuccessUser) messageResult = ResourceLabel.SaveSuccess; else messageResult = ResourceLabel.MsgSaveFail;
+                }
+
+            }
+            catch (Exception)
+            {
+                isSuccessUser = false;
+            }
+
+            return Json(new
+            {
+                finalizado = isSuccessUser,
+                mensaje = messageResult
+            }, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

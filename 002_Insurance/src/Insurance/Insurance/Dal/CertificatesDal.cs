@@ -1,0 +1,275 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Web.Configuration;
+using InsuranceBE;
+using Insurance.Models.Aseguradora;
+using Insurance.Models.Certificados;
+using Insurance.Models.Clientes;
+
+namespace Insurance.Dal
+{
+    public class CertificadosDal
+    {
+        private string _Conection = string.Empty;
+        private System.Data.DataTable _DataResult = new System.Data.DataTable();
+
+        public CertificadosDal()
+        {
+            _DataResult = new System.Data.DataTable();
+            if (string.IsNullOrEmpty(_Conection))
+            {
+                _Conection = ConsultasSQL("ConnectionAsociados");
+            }
+        }
+
+        public int InserPdf(int idUser, int idCertificate)
+        {
+            PdfCertificates protocol = new InsuranceBE.PdfCertificates();
+            return protocol.InsertViewPdfCertificate(idUser, 1, _Conection, idCertificate);
+        }
+
+        public bool UpdateCertificate(int idCertificate, int status)
+        {
+            _DataResult = new System.Data.DataTable();
+            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            try
+            {
+                _DataResult = protocol.QueryCertificateStatus(idCertificate, _Conection, status);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+
+            return _DataResult == null ? false : true;
+        }
+
+        public DataTable GetAssociateByAdmin()
+        {
+            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
+            _DataResult = protocol.QueryAssociate(_Conection);
+            return _DataResult;
+        }
+
+        public DataTable GetAssociateByAdminRol()
+        {
+            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
+            return protocol.QueryAssociate(_Conection);
+        }
+
+        public DataTable GetClientsByAssociate(int associateId)
+        {
+            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
+            _DataResult = protocol.QueryClient(_Conection, associateId);
+            return _DataResult;
+        }
+        public DataTable GetClientInsurer(int clientId)
+        {
+            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
+            _DataResult = protocol.QueryClientInsurer(_Conection, clientId);
+            return _DataResult;
+        }
+
+        public DataTable GetCertificados(int clientId)
+        {
+            _DataResult = new System.Data.DataTable();
+            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            try
+            {
+                _DataResult = protocol.QueryCertificates(_Conection, clientId);
+            }
+            catch (Exception)
+            {
+            }
+            return _DataResult;
+        }
+
+        public DataTable GetCertificadosById(int idCertificate)
+        {
+            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            return protocol.QueryCertificatesById(_Conection, idCertificate);
+        }
+
+        public DataSet GetAssociate(int idUser)
+        {
+            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
+            return protocol.QueryViewAssociateInsurerByuserAssociateId(_Conection, idUser);
+        }
+
+        public DataTable Getclient(int associateId)
+        {
+            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
+            return protocol.QueryViewClientsByuserAssociateId(_Conection, associateId);
+        }
+
+
+
+
+        public string ConsultasSQL(string pNombreConexión)
+        {
+            string cadenaConexion = string.Empty;
+            System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/MyWebSiteRoot");
+            if (oConfig.ConnectionStrings.ConnectionStrings.Count > 0)
+            {
+                var connectionString = oConfig.ConnectionStrings.ConnectionStrings[pNombreConexión];
+                if (connectionString != null) cadenaConexion = connectionString.ConnectionString;
+            }
+            return cadenaConexion;
+        }
+
+        public int PostCertificate(CertificateModel model, int idUser)
+        {
+            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            
+
+            return protocol.InsertCertificate(
+                idUser,
+                1,
+                _Conection,
+                model.idAsociado,
+                model.idAseguradora,
+                 model.idCliente,
+                model.GeneralColonia,
+                model.GeneralYO,
+                model.GeneralEstado,
+                model.GeneralRFC,
+                model.GeneralPoblacion,
+                model.GeneralCalle,
+                model.GeneralPais,
+                model.GeneralNInterior,
+               model.GeneralNExterior,
+                model.GeneralCP,
+                model.TransTipoNombreLineaTrans,
+                model.TransModelo,
+                model.TransTypeLinea,
+                model.TransPlaca,
+                model.TransChofer,
+                model.TransMotor,
+                model.TransTipoVehiculo,
+                model.TransSerie,
+                model.TransMarca,
+                model.Trancolor,
+                model.TransBl,
+                 DateTime.Parse(model.TransCoberApartir),
+                DateTime.Parse(model.TransHora),
+                model.doubleembarque,
+                model.amparaDobleContenedor,
+                model.Conten1Contenedor,
+                model.Conten1TipoContent,
+                model.Conten1Mercancia,
+                model.Conten1Grupo,
+                model.Conten1Descripcion,
+                model.Conten2Contenedor,
+                model.Conten2TipoContent,
+                model.Conten2Mercancia,
+                model.Conten2Grupo,
+                model.Conten2Descripcion,
+                model.medioTransporte,
+                model.tipoEmbarque,
+                model.bienesUsuariosDesperdicioReconstruidos,
+                model.ContinuadeViaje,
+                model.CoberOrigenPais,
+                model.CoberOrigenEstado,
+                model.CoberOrigenMunicipio,
+                model.CoberDestPais,
+                model.CoberDestEstado,
+                model.CoberDestMunicipio,
+                model.CoberOtros,
+                model.CoberOtros2,
+                model.CoberSistemaSatelital,
+                model.CoberSistemaSatelitalDescription,
+                model.ValorEMoneda,
+               float.Parse( model.ValorMercanciaCont1),
+                 float.Parse(model.ValorMercanciaCont2),
+                model.Iva,
+                float.Parse(model.ValorEPrima),
+                model.PrimaNetaCobrada,
+                model.PrimaNetaCobrada2,
+                1
+              
+                );
+
+        }
+
+        public bool PutCertificate(CertificateModel model, int idUser)
+        {
+            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            return protocol.UpdateCertificate(
+                model.idCertificate,
+                1,
+                idUser,
+                1,
+                _Conection,
+                model.idAsociado,
+                model.idAseguradora,
+                model.idCliente,
+                model.GeneralColonia,
+                model.GeneralYO,
+                model.GeneralEstado,
+                model.GeneralRFC,
+                model.GeneralPoblacion,
+                model.GeneralCalle,
+                model.GeneralPais,
+                model.GeneralNInterior,
+                model.GeneralNExterior,
+                model.GeneralCP,
+                model.TransTipoNombreLineaTrans,
+                model.TransModelo,
+                model.TransTypeLinea,
+                model.TransPlaca,
+                model.TransChofer,
+                model.TransMotor,
+                model.TransTipoVehiculo,
+                model.TransSerie,
+                model.TransMarca,
+                model.Trancolor,
+                model.TransBl,
+                DateTime.Parse(model.TransCoberApartir),
+                DateTime.Parse(model.TransHora),
+                model.doubleembarque,
+                model.amparaDobleContenedor,
+                model.Conten1Contenedor,
+                model.Conten1TipoContent,
+                model.Conten1Mercancia,
+                model.Conten1Grupo,
+                model.Conten1Descripcion,
+                model.Conten2Contenedor,
+                model.Conten2TipoContent,
+                model.Conten2Mercancia,
+                model.Conten2Grupo,
+                model.Conten2Descripcion,
+                model.medioTransporte,
+                model.tipoEmbarque,
+                model.bienesUsuariosDesperdicioReconstruidos,
+                model.ContinuadeViaje,
+                model.CoberOrigenPais,
+                model.CoberOrigenEstado,
+                model.CoberOrigenMunicipio,
+                model.CoberDestPais,
+                model.CoberDestEstado,
+                model.CoberDestMunicipio,
+                model.CoberOtros,
+                model.CoberOtros2,
+                model.CoberSistemaSatelital,
+                model.CoberSistemaSatelitalDescription,
+                model.ValorEMoneda,
+               float.Parse(model.ValorMercanciaCont1),
+                 float.Parse(model.ValorMercanciaCont2),
+                model.Iva,
+                float.Parse(model.ValorEPrima),
+                model.PrimaNetaCobrada,
+                model.PrimaNetaCobrada2,
+                1
+                );
+        }
+
+        public DataTable PreViewpdf(int idCertificate)
+        {
+            InsuranceBE.PdfCertificates protocol = new InsuranceBE.PdfCertificates();
+            return protocol.QueryPdfCertificate(_Conection, idCertificate);
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using Insurance.Models;
+using System.Web.Configuration;
+using InsuranceBE;
+
+namespace Insurance.Dal
+{
+    public class UserDal
+    {
+        private string _Conection = string.Empty;
+        
+        private System.Data.DataTable _DataResult = new System.Data.DataTable();
+
+        public UserDal()
+        {
+            _DataResult = new System.Data.DataTable();
+            if (string.IsNullOrEmpty(_Conection))
+            {
+                _Conection = ConsultasSQL("ConnectionAsociados");
+            }
+        }
+
+        /// <summary>
+        /// Metodo para obtener la informacion {nickname,first,last,email,image,enable,user,idcifrado} de la base.
+        /// </summary>
+        /// <param name="idUser">Recive Parametro entero por Id del usuario</param>
+        /// <returns></returns>
+        public System.Data.DataTable GetInfoUserById(int idUser)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            System.Data.DataTable dataTable = protocol.QueryUserById(_Conection, idUser);
+            return dataTable;
+        }
+
+        public DataTable GerInfoUserByMail(string mail)
+        {
+            DataTable dataTable = new DataTable();
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            int getId = protocol.ValidateUserExist(_Conection, mail);
+            dataTable = protocol.QueryUserById(_Conection, getId);
+            return dataTable;
+        }
+
+        /// <summary>
+        /// Metodo para validar el acceso del usuario 
+        /// </summary>
+        /// <param name="name">Nombre de la cuenta o correo logueada</param>
+        /// <param name="password">Password de acceso al sistema</param>
+        /// <returns></returns>
+        public int GetUser(string name, string password)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            int userId = protocol.ValidateUserPassword(_Conection, name, password);
+            if (userId == 0) throw new ArgumentException("Acceso invalido");
+            return userId;
+        }
+
+        /// <summary>
+        /// Metodo para actualizar la informacion del usuario
+        /// </summary>
+        /// <param name="model">Datos de la cuenta del usuario</param>
+        /// <param name="enable">Estado de habilitacion de la cuenta</param>
+        /// <param name="InsertAppId">Id de la aplicacion</param>
+        /// <param name="newPassword">Nuevo password de acceso al sistema</param>
+        /// <returns></returns>
+        public bool UpateUser(LoginViewModel model, int enable, int InsertAppId, string newPassword)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            return protocol.UpdateUser(model.idUser, enable, model.idUser, InsertAppId, _Conection, model.nickNameOrEmail, newPassword);
+        }
+
+        /// <summary>
+        /// Metodo para obtenr el rol de un usuario mediante el Id
+        /// </summary>
+        /// <param name="idUser">Id del usuario para validar</param>
+        /// <returns></returns>
+        public int GetRolByIdUser(int idUser)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            DataTable dataTable = protocol.QueryRolApp(_Conection, idUser);
+            string idRol = dataTable.Rows[0]["ROL_ID"].ToString();
+            return int.Parse(idRol);
+        }
+
+        public string GetRolNameByIdUser(int idRol)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            string rolName = protocol.QueryRolNameById(_Conection, idRol);
+            return rolName;
+
+        }
+
+        /// <summary>
+        /// Metodo para obtener la conexion a la base de datos seleccionada
+        /// </summary>
+        /// <param name="pNombreConexión">Recibe parametro tipo string con el nonmbre de la conexion se que esta usando.</param>
+        /// <returns></returns>
+        public string ConsultasSQL(string pNombreConexión)
+        {
+            string cadenaConexion = string.Empty;
+            System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/MyWebSiteRoot");
+            if (oConfig.ConnectionStrings.ConnectionStrings.Count > 0)
+            {
+                var connectionString = oConfig.ConnectionStrings.ConnectionStrings[pNombreConexión];
+                if (connectionString != null) cadenaConexion = connectionString.ConnectionString;
+            }
+            return cadenaConexion;
+        }
+    }
+}
