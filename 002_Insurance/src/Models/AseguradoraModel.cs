@@ -2,24 +2,10 @@ using System.Data;
 
 namespace Insurance.Models.Aseguradora
 {
-    public class AseguradoraModel
+    public partial class AseguradoraModel
     {
 
-        public int idInsurer { get; set; }
-        public string name { get; set; }
-        public string code { get; set; }
-        public string email { get; set; }
-        public string phone { get; set; }
-
-        public byte[] file1 { get; set; }
-
         public string logoFile { get; set; }
-
-        public DataTable filecsv { get; set; }
-
-        public byte[] filecsvByte { get; set; }
-
-        public bool active { get; set; }
 
     }
     public class AsociadosAddress

@@ -7,7 +7,7 @@ using Resources;
 
 namespace Insurance.Models.Aseguradora
 {
-    public class AseguradoraModel
+    public partial class AseguradoraModel
     {
         public int idInsurer { get; set; }
         public string name { get; set; }

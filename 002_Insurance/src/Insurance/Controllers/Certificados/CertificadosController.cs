@@ -4,7 +4,6 @@ using Insurance.Bl.Certificados;
 using Insurance.Models;
 using Insurance.Models.Aseguradora;
 using Insurance.Models.Certificados;
-using InsuranceBE.Models;
 using Rotativa;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using System.Web;
 using System.Web.Mvc;
 using InsuranceBE;
 using Insurance.Utils;
-using InsuranceBE.Utils;
 using Resources;
 
 namespace Insurance.Controllers.Certificados

@@ -1,4 +1,3 @@
-using Insurance.Bl.Security;
 using Insurance.Dal;
 using Insurance.Models.Certificados;
 using System;
