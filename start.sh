@@ -18,6 +18,7 @@ if [ -n "$need" ]; then
 fi
 
 dotnet build 002_Insurance/Insurance.csproj -nologo -v q
+dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q
 
 # Stop what an earlier start left running
 mkdir -p "$RUN"
@@ -26,6 +27,19 @@ for pidfile in "$RUN"/*.pid; do
     rm -f "$pidfile"
 done
 sleep 1
+
+# PostgreSQL, and the SQL Server stand-in in front of it (it creates the database and runs the schema script)
+read -r PG_VERSION PG_CLUSTER _ < <(pg_lsclusters -h | head -1)
+pg_ctlcluster "$PG_VERSION" "$PG_CLUSTER" start 2>/dev/null || true
+runuser -u postgres -- psql -q -c "DO \$\$BEGIN IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = '$SQL_USER')
+    THEN CREATE ROLE $SQL_USER LOGIN SUPERUSER PASSWORD '$SQL_PASSWORD'; END IF; END\$\$"
+if [ "${RESET_DATABASE:-0}" = 1 ]; then
+    runuser -u postgres -- psql -q -c "DROP DATABASE IF EXISTS $SQL_DATABASE WITH (FORCE)"
+fi
+SQL_PORT=$SQL_PORT SQL_SCHEMA=$ROOT/$SQL_SCHEMA nohup dotnet stubs/SqlServer/bin/Debug/SqlServerStandIn.dll \
+    >"$RUN/sqlserver.log" 2>&1 &
+echo $! >"$RUN/sqlserver.pid"
+for _ in $(seq 1 60); do (echo >/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.5; done
 
 nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
     >"$RUN/fastcgi.log" 2>&1 &

@@ -1,9 +1,9 @@
 #!/usr/bin/env bash
-# Builds and starts the program (start.sh), then builds and runs the tests under Mono.
+# Builds and starts the program (start.sh) on a fresh database, then builds and runs the tests under Mono.
 # Ends with a line "N passed, N failed".
 set -euo pipefail
 cd "$(dirname "$0")"
-./start.sh
+RESET_DATABASE=1 ./start.sh
 dotnet build tests/Insurance.Tests/Insurance.Tests.csproj -nologo -v q
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 set +e

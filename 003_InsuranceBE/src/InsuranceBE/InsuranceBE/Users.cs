@@ -97,7 +97,7 @@ namespace InsuranceBE
         {
             CoreBE.SQLServerControl objCore = new CoreBE.SQLServerControl();
             objCore.ConnectionString = ConnectionString;
-            DataSet dsQuery = objCore.RunQuery(" SELECT [RemoteId],[SystemStatus],[Modified],[InsertById],[LastUpdateById],[InsertAppId],[LastUpdateAppId]," +
+            DataSet dsQuery = objCore.RunQuery(" SELECT [RowId],[RemoteId],[SystemStatus],[Modified],[InsertById],[LastUpdateById],[InsertAppId],[LastUpdateAppId]," +
                                                 " [CreatedDate],[LastUpdateDate],[EnableSystem],[USER_NAME],[PASSWORD]=dbo.DecryptCL([PASSWORD]) " +
                                                 " FROM USERS where RowId="+userId);
             DataTable dtResult = dsQuery.Tables[0];
