@@ -30,7 +30,7 @@ sleep 1
 
 # PostgreSQL, and the SQL Server stand-in in front of it (it creates the database and runs the schema script)
 read -r PG_VERSION PG_CLUSTER _ < <(pg_lsclusters -h | head -1)
-pg_ctlcluster "$PG_VERSION" "$PG_CLUSTER" start 2>/dev/null || true
+pg_ctlcluster "$PG_VERSION" "$PG_CLUSTER" start >/dev/null 2>&1 || true
 runuser -u postgres -- psql -q -c "DO \$\$BEGIN IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = '$SQL_USER')
     THEN CREATE ROLE $SQL_USER LOGIN SUPERUSER PASSWORD '$SQL_PASSWORD'; END IF; END\$\$"
 if [ "${RESET_DATABASE:-0}" = 1 ]; then
@@ -40,6 +40,10 @@ SQL_PORT=$SQL_PORT SQL_SCHEMA=$ROOT/$SQL_SCHEMA nohup dotnet stubs/SqlServer/bin
     >"$RUN/sqlserver.log" 2>&1 &
 echo $! >"$RUN/sqlserver.pid"
 for _ in $(seq 1 60); do (echo >/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && break; sleep 0.5; done
+
+# The mail sink: every mail that the program sends is printed to .run/smtp.log
+nohup python3 -u -m smtpd -n -c DebuggingServer 127.0.0.1:$SMTP_PORT >"$RUN/smtp.log" 2>&1 &
+echo $! >"$RUN/smtp.pid"
 
 nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
     >"$RUN/fastcgi.log" 2>&1 &

@@ -1071,13 +1071,13 @@ BEGIN
 END
 GO
 -- Registros iniciales. El usuario de un asociado tiene el mismo RowId que su ASSOCIATE y su USER_NAME es el MAIL del asociado.
-INSERT INTO APP (APP_NAME, DESCRIPTION) VALUES (N'Insurance', N'Back office de seguros de transporte');
-INSERT INTO ROL (ROL_NAME, DESCRIPTION) VALUES (N'Administrator', N'Administrador');
-INSERT INTO ROL (ROL_NAME, DESCRIPTION) VALUES (N'Associate', N'Asociado');
-INSERT INTO ASSOCIATE (FULL_NAME, FIRST_NAME, OTHER_NAMES, LAST_NAME, MAIL, COMPANY, COMMISSION, ROT, ROT_ROBO, TODO_RIEZGO, PORCENTAJE, LOGO)
-VALUES (N'Asociado Demo', N'Asociado', N'Asociado Demo', N'Demo', N'asociado@insurance.localhost', N'Asociados Demo', N'0', N'0', N'0', N'0', N'0', 0x);
-INSERT INTO USERS (USER_NAME, PASSWORD) VALUES (N'asociado@insurance.localhost', ENCRYPTBYPASSPHRASE(N'InsuranceKey', N'Asociado123'));
-INSERT INTO USERS (USER_NAME, PASSWORD) VALUES (N'admin@insurance.localhost', ENCRYPTBYPASSPHRASE(N'InsuranceKey', N'Admin123'));
-INSERT INTO USER_ROL_APP (USER_ID, ROL_ID, APP_ID) VALUES (1, 2, 1);
-INSERT INTO USER_ROL_APP (USER_ID, ROL_ID, APP_ID) VALUES (2, 1, 1);
+INSERT INTO APP (APP_NAME, DESCRIPTION, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (N'Insurance', N'Back office de seguros de transporte', 2, 2, 1, 1);
+INSERT INTO ROL (ROL_NAME, DESCRIPTION, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (N'Administrator', N'Administrador', 2, 2, 1, 1);
+INSERT INTO ROL (ROL_NAME, DESCRIPTION, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (N'Associate', N'Asociado', 2, 2, 1, 1);
+INSERT INTO ASSOCIATE (FULL_NAME, FIRST_NAME, OTHER_NAMES, LAST_NAME, MAIL, COMPANY, COMMISSION, ROT, ROT_ROBO, TODO_RIEZGO, PORCENTAJE, LOGO, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId)
+VALUES (N'Asociado Demo', N'Asociado', N'Asociado Demo', N'Demo', N'asociado@insurance.localhost', N'Asociados Demo', N'0', N'0', N'0', N'0', N'0', 0x, 2, 2, 1, 1);
+INSERT INTO USERS (USER_NAME, PASSWORD, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (N'asociado@insurance.localhost', ENCRYPTBYPASSPHRASE(N'InsuranceKey', N'Asociado123'), 2, 2, 1, 1);
+INSERT INTO USERS (USER_NAME, PASSWORD, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (N'admin@insurance.localhost', ENCRYPTBYPASSPHRASE(N'InsuranceKey', N'Admin123'), 2, 2, 1, 1);
+INSERT INTO USER_ROL_APP (USER_ID, ROL_ID, APP_ID, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (1, 2, 1, 2, 2, 1, 1);
+INSERT INTO USER_ROL_APP (USER_ID, ROL_ID, APP_ID, InsertById, LastUpdateById, InsertAppId, LastUpdateAppId) VALUES (2, 1, 1, 2, 2, 1, 1);
 GO

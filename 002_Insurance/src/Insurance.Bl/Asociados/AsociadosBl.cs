@@ -203,6 +203,7 @@ namespace Insurance.Bl.Asociados
             model.PasswordAccount = Resources.ResourceMail.PasswordAccount;
             model.port = int.Parse( Resources.ResourceMail.port);
             model.server = Resources.ResourceMail.server;
+            model.idcifrado = Insurance.Utils.security.Encrip(model.id.ToString());
             return model;
         }
     }

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace Insurance.Tests
+{
+    // A browser's session against the started program (test.sh): cookies kept, redirects not followed.
+    public class WebSession
+    {
+        public static readonly string Url = ConfigurationManager.AppSettings["WebUrl"];
+        private readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false });
+
+        public HttpResponseMessage Get(string path)
+        {
+            return client.GetAsync(Url + path).Result;
+        }
+
+        public HttpResponseMessage Post(string path, params string[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            for (var i = 0; i < fields.Length; i += 2) form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            return client.PostAsync(Url + path, new FormUrlEncodedContent(form)).Result;
+        }
+
+        public HttpResponseMessage SignIn(string user, string password)
+        {
+            return Post("/", "nickNameOrEmail", user, "accessKey", password);
+        }
+
+        public static string Body(HttpResponseMessage response)
+        {
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
+        // The last link to Asociados/Active that the mail sink (start.sh) printed for this address
+        public static string LastActivationLink(string mail)
+        {
+            var log = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".run", "smtp.log");
+            var messages = File.ReadAllText(log).Split(new[] { "MESSAGE FOLLOWS" }, System.StringSplitOptions.None);
+            var message = messages.Last(m => m.Contains("To: " + mail));
+            return Regex.Match(message, "href=\"http://[^/]+(/Asociados/Active[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
+        }
+    }
+}
