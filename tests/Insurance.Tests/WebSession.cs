@@ -26,6 +26,21 @@ namespace Insurance.Tests
             return client.PostAsync(Url + path, new FormUrlEncodedContent(form)).Result;
         }
 
+        // A form with files, as a browser sends it: a file field left empty goes as an empty part
+        public HttpResponseMessage PostMultipart(string path, string[] fields, params object[] files)
+        {
+            var form = new MultipartFormDataContent();
+            for (var i = 0; i < fields.Length; i += 2) form.Add(new StringContent(fields[i + 1]), fields[i]);
+            for (var i = 0; i < files.Length; i += 2)
+            {
+                var bytes = (byte[])files[i + 1] ?? new byte[0];
+                var content = new ByteArrayContent(bytes);
+                content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/octet-stream");
+                form.Add(content, (string)files[i], bytes.Length > 0 ? "file.bin" : "\"\"");
+            }
+            return client.PostAsync(Url + path, form).Result;
+        }
+
         public HttpResponseMessage SignIn(string user, string password)
         {
             return Post("/", "nickNameOrEmail", user, "accessKey", password);

@@ -61,7 +61,7 @@ namespace InsuranceBE
             bool flag = true;
             SQLServerControl control = new SQLServerControl();
             control.ConnectionString = ConnectionString;
-            string[] columns = new string[] { "INSURER_ID", "DESCRIPCION", "LME", "MAX_MOUNT", "Cond.", "S.A. Maxima", "Gpo de Giro", "Giro", "MENSAJE" };
+            string[] columns = new string[] { "INSURER_ID", "DESCRIPCION", "LME", "MAX_MOUNT", "COND", "SA_MAXIMA", "GPO_GIRO", "GIRO", "MENSAJE" };
             try
             {
                 object[] data = new object[9];

@@ -95,6 +95,7 @@ namespace Insurance.Bl.Aseguradora
                 if (filecsv != null && filecsv.ContentLength > 0)
                 {
                     var reader = filecsv.InputStream;
+                    reader.Position = 0;
 
                     
 
@@ -123,6 +124,7 @@ namespace Insurance.Bl.Aseguradora
                 if (filecsv != null && filecsv.ContentLength > 0)
                 {
                     var reader = filecsv.InputStream;
+                    reader.Position = 0;
 
 
                     using (CsvReader csv = new CsvReader(new StreamReader(reader), true))
