@@ -51,11 +51,16 @@ namespace Insurance.Tests
             return response.Content.ReadAsStringAsync().Result;
         }
 
-        // The last link to Asociados/Active that the mail sink (start.sh) printed for this address
+        // What the mail sink (start.sh) printed
+        public static string MailLog()
+        {
+            return File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".run", "smtp.log"));
+        }
+
+        // The last link to Asociados/Active that the mail sink printed for this address
         public static string LastActivationLink(string mail)
         {
-            var log = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", ".run", "smtp.log");
-            var messages = File.ReadAllText(log).Split(new[] { "MESSAGE FOLLOWS" }, System.StringSplitOptions.None);
+            var messages = MailLog().Split(new[] { "MESSAGE FOLLOWS" }, System.StringSplitOptions.None);
             var message = messages.Last(m => m.Contains("To: " + mail));
             return Regex.Match(message, "href=\"http://[^/]+(/Asociados/Active[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&");
         }

@@ -132,7 +132,7 @@ namespace Insurance.Controllers.Asociados
                     if (isSuccessAsociado) messageResult = ResourceMsgs.MsgSaveSuccess; else messageResult = ResourceMsgs.MsgSaveFail;
 
                     MailDataModel modelmail = new MailDataModel();
-                    modelmail.firstName = model.lastName;
+                    modelmail.firstName = model.firstName;
                     modelmail.lastName = model.lastName;
                     modelmail.email = model.email;
                     modelmail.id = idUser;
