@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Web.Mvc;
+using Insurance.Bl;
+using Insurance.Bl.Aseguradora;
+using Insurance.Bl.Certificados;
+using Insurance.Models.Clientes;
+using Insurance.Utils;
+using Resources;
+
+namespace Insurance.Controllers.Clientes
+{
+    [AuthorizeSession(RolType.Associate)]
+    public class ClientesController : Controller
+    {
+        public ActionResult Clientes(int? idAssociate)
+        {
+            // Asociados que puede ver el usuario: todos para el administrador, el propio para un asociado
+            ViewBag.associates = new CertificadosBl().GetCertificatePrincipal().Associate;
+            ViewBag.idAssociate = idAssociate;
+            return View(idAssociate.HasValue ? new ClientesBl().GetAssociateClientList(idAssociate.Value) : new List<ClientModel>());
+        }
+
+        public ActionResult GetClientesDetail(int idClient)
+        {
+            var bl = new ClientesBl();
+            return Detail(bl.GetClientesListById(idClient), bl.GetClientInsurance(idClient));
+        }
+
+        public ActionResult PostClientesDetail(string idAssociate)
+        {
+            return Detail(new ClientModel { idAssociate = idAssociate }, new int[0]);
+        }
+
+        private ActionResult Detail(ClientModel model, int[] insurers)
+        {
+            ViewBag.insurers = new AseguradoraBl().GetAseguradoraList();
+            ViewBag.selected = insurers;
+            return PartialView("_ClientesDetail", model);
+        }
+
+        [HttpPost]
+        public JsonResult SaveClientes(ClientModel model, int[] insurers)
+        {
+            var idUser = int.Parse(Session["idUser"].ToString());
+            var isSuccess = new ClientesBl().PostClientes(model, idUser, insurers ?? new int[0]);
+            return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgSaveSuccess : ResourceMsgs.MsgSaveFail });
+        }
+
+        [HttpPost]
+        public JsonResult SaveEditClientes(ClientModel model, int[] insurers)
+        {
+            var idUser = int.Parse(Session["idUser"].ToString());
+            var isSuccess = new ClientesBl().PutClientes(model, idUser, insurers ?? new int[0]);
+            return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgUpdateSucces : ResourceMsgs.MsgUpdateFail });
+        }
+    }
+}

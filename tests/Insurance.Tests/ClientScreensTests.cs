@@ -1,0 +1,46 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Linq;
+using InsuranceBE;
+using Xunit;
+
+namespace Insurance.Tests
+{
+    // The clients' screens as a signed-in associate uses them, for its own clients.
+    public class ClientScreensTests
+    {
+        private static readonly string Connection = ConfigurationManager.ConnectionStrings["ConnectionAsociados"].ConnectionString;
+
+        private static int NewInsurer() =>
+            new Insurers().InsertInsurer(2, 1, Connection, "CL", "Cliente " + Guid.NewGuid().ToString("N"), "555", "c@seguro.example", new byte[] { 1 }, new byte[0]);
+
+        private static DataRow Client(string rfc) =>
+            new Clients().QueryViewClientsByuserAssociateId(Connection, 1).Rows.Cast<DataRow>().Single(r => (string)r["RFC"] == rfc);
+
+        private static int[] InsurersOf(int clientId) =>
+            new Clients().QueryViewClientInsuranceId(Connection, clientId).Rows.Cast<DataRow>().Select(r => (int)r["INSURER_ID"]).OrderBy(x => x).ToArray();
+
+        [Fact]
+        public void ClientIsSavedWithItsInsurersAndEditedWithOthers()
+        {
+            var session = new WebSession();
+            session.SignIn("asociado@insurance.localhost", "Asociado123");
+            int first = NewInsurer(), second = NewInsurer(), third = NewInsurer();
+            var rfc = "CLI" + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+            var saved = session.Post("/Clientes/SaveClientes", "id", "0", "idAssociate", "1", "firstName", "Mario", "lastName", "Lopez", "rfc", rfc,
+                "insurers", first.ToString(), "insurers", second.ToString());
+            Assert.Contains("\"finalizado\":true", WebSession.Body(saved));
+            var id = (int)Client(rfc)["RowId"];
+            Assert.Contains(rfc, WebSession.Body(session.Get("/Clientes/Clientes?idAssociate=1")));
+            Assert.Equal(new[] { first, second }, InsurersOf(id));
+
+            var edited = session.Post("/Clientes/SaveEditClientes", "id", id.ToString(), "idAssociate", "1", "firstName", "Mario", "lastName", "Lopez Cambiado",
+                "rfc", rfc, "insurers", third.ToString());
+            Assert.Contains("\"finalizado\":true", WebSession.Body(edited));
+            Assert.Equal("Lopez Cambiado", Client(rfc)["FIRST_LAST_NAME"]);
+            Assert.Equal(new[] { third }, InsurersOf(id));
+        }
+    }
+}
