@@ -4,6 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 RESET_DATABASE=1 ./start.sh
+command -v pdftotext >/dev/null || DEBIAN_FRONTEND=noninteractive apt-get install -y -qq poppler-utils >/dev/null
 dotnet build tests/Insurance.Tests/Insurance.Tests.csproj -nologo -v q
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 set +e

@@ -11,10 +11,12 @@ namespace Rotativa
     public class ActionAsPdf : ActionResult
     {
         private readonly string action;
+        private readonly object routeValues;
 
-        public ActionAsPdf(string action)
+        public ActionAsPdf(string action, object routeValues = null)
         {
             this.action = action;
+            this.routeValues = routeValues;
         }
 
         public string FileName { get; set; }
@@ -22,7 +24,7 @@ namespace Rotativa
         public override void ExecuteResult(ControllerContext context)
         {
             var request = context.HttpContext.Request;
-            var url = request.Url.GetLeftPart(UriPartial.Authority) + new UrlHelper(context.RequestContext).Action(action);
+            var url = request.Url.GetLeftPart(UriPartial.Authority) + new UrlHelper(context.RequestContext).Action(action, routeValues);
             var info = new ProcessStartInfo("wkhtmltopdf", "-q \"" + url + "\" -")
             {
                 UseShellExecute = false,

@@ -238,8 +238,8 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
         _ when type == typeof(bool) => new TypeInfo { Type = TdsType.BitN, Length = 1 },
         _ when type == typeof(float) => new TypeInfo { Type = TdsType.FltN, Length = 4 },
         _ when type == typeof(double) || type == typeof(decimal) => new TypeInfo { Type = TdsType.FltN, Length = 8 },
-        _ when type == typeof(DateTime) => new TypeInfo { Type = TdsType.DateTimN, Length = 8 },
-        _ when type == typeof(TimeSpan) => new TypeInfo { Type = TdsType.TimeN, Scale = 7 },
+        _ when type == typeof(DateTime) || type == typeof(DateOnly) => new TypeInfo { Type = TdsType.DateTimN, Length = 8 },
+        _ when type == typeof(TimeSpan) || type == typeof(TimeOnly) => new TypeInfo { Type = TdsType.TimeN, Scale = 7 },
         _ when type == typeof(byte[]) => new TypeInfo { Type = TdsType.BigVarBinary, Length = 0xFFFF },
         _ => new TypeInfo { Type = TdsType.NVarChar, Length = 0xFFFF },
     };
@@ -263,6 +263,8 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
             for (var i = 0; i < columns.Length; i++)
             {
                 var value = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                if (value is TimeOnly time) value = time.ToTimeSpan();
+                if (value is DateOnly day) value = day.ToDateTime(TimeOnly.MinValue);
                 if (value is DateTime d && columns[i].Type == TdsType.DateTimN && d < new DateTime(1753, 1, 1)) value = new DateTime(1753, 1, 1);
                 output.Value(columns[i], value);
             }

@@ -51,6 +51,11 @@ namespace Insurance.Tests
             return response.Content.ReadAsStringAsync().Result;
         }
 
+        public static byte[] Bytes(HttpResponseMessage response)
+        {
+            return response.Content.ReadAsByteArrayAsync().Result;
+        }
+
         // What the mail sink (start.sh) printed
         public static string MailLog()
         {

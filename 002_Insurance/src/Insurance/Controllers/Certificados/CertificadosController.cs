@@ -582,7 +582,7 @@ namespace Insurance.Controllers.Certificados
             /// <summary>
             /// Gets the file PDF to certificate.
             /// </summary>
-            model = new CertificadosBl().PreViewpdf(1);
+            model = new CertificadosBl().PreViewpdf(int.Parse(id));
             if (HidelinkCertificate == null)
             {
                 ViewBag.HidelinkCertificate = true;
@@ -594,9 +594,9 @@ namespace Insurance.Controllers.Certificados
             return View(model);
         }
 
-        public ActionResult Downloadpdf()
+        public ActionResult Downloadpdf(string id)
         {
-            var pdf = new ActionAsPdf("PreViewpdf");
+            var pdf = new ActionAsPdf("PreViewpdf", new { id });
             pdf.FileName = Server.MapPath("~/Content/a.pdf");
             return pdf;
         }
@@ -608,7 +608,7 @@ namespace Insurance.Controllers.Certificados
             /// <summary>
             /// Gets the file PDF to certificate.
             /// </summary>
-            model = new CertificadosBl().PreViewpdf(1);
+            model = new CertificadosBl().PreViewpdf(int.Parse(id));
             if (HidelinkCertificate == null)
             {
                 ViewBag.HidelinkCertificate = true;
@@ -620,9 +620,9 @@ namespace Insurance.Controllers.Certificados
             return View(model);
         }
         
-        public ActionResult DownloaCancelpdf()
+        public ActionResult DownloaCancelpdf(string id)
         {
-            var pdf = new ActionAsPdf("CancelPdf");
+            var pdf = new ActionAsPdf("CancelPdf", new { id });
             pdf.FileName = Server.MapPath("~/Content/cancelado.pdf");
             return pdf;
         }

@@ -28,7 +28,7 @@ namespace Insurance.Bl.Certificados
                 result.Contenedor2 = data.Rows[i]["CONTENEDOR2_DESCRIPCION"].ToString();
                 result.ContinuacionViaje = "SI";
                 result.Country = data.Rows[i]["PAIS"].ToString();
-                result.CP = data.Rows[i]["C.P."].ToString();
+                result.CP = data.Rows[i]["CP"].ToString();
                 result.DateLastUpdate = data.Rows[i]["LastUpdateDate"].ToString();
                 result.DescripcionMercancia = data.Rows[i]["DESCRIPCION_MERCANCIA"].ToString();
                 result.DestinoEstado = data.Rows[i]["ESTADO_DESTINO_COBERTURA"].ToString();
