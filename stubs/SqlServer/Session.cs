@@ -43,6 +43,10 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
             catch (IOException)
             {
             }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
+            }
             finally
             {
                 pg?.Dispose();
@@ -196,7 +200,7 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
         {
             case 5: // begin
                 reader.Byte();
-                transactionName = reader.BVarChar();
+                transactionName = TransactionName(reader);
                 Plain("BEGIN");
                 inTransaction = true;
                 transactionId = Interlocked.Increment(ref transactionCounter);
@@ -209,7 +213,7 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
                 output.EnvChangeBytes(9, [], descriptor);
                 break;
             case 8: // rollback, whole or to a save point
-                var name = reader.BVarChar();
+                var name = TransactionName(reader);
                 if (name.Length > 0 && name != transactionName)
                     Plain("ROLLBACK TO SAVEPOINT \"" + name.Replace("\"", "\"\"") + "\"");
                 else
@@ -220,13 +224,16 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
                 }
                 break;
             case 9: // save point
-                Plain("SAVEPOINT \"" + reader.BVarChar().Replace("\"", "\"\"") + "\"");
+                Plain("SAVEPOINT \"" + TransactionName(reader).Replace("\"", "\"\"") + "\"");
                 break;
             default:
                 throw new TSqlException($"Transaction request {request} is not handled by this stand-in.");
         }
         output.Done(0xFD, TokenWriter.DoneFinal, 0);
     }
+
+    // SqlClient sends the length of a transaction's name in bytes
+    private static string TransactionName(PayloadReader reader) => reader.Unicode(reader.Byte() / 2);
 
     // ---- results ----
 

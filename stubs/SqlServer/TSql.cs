@@ -134,6 +134,7 @@ public static class TSql
     public static string Translate(List<Token> tokens, Func<string, Variable?> lookup, List<NpgsqlParameter> parameters)
     {
         tokens = RewriteSelectLists(tokens);
+        if (tokens.Count > 2 && tokens[0].Is("ALTER") && tokens[1].Is("TABLE")) tokens = RepeatAdd(tokens);
         var output = new StringBuilder();
         for (var i = 0; i < tokens.Count; i++)
         {
@@ -156,6 +157,18 @@ public static class TSql
                     var (_, dbType) = VariableType(v.TSqlType);
                     parameters.Add(new NpgsqlParameter { NpgsqlDbType = dbType, Value = v.Value ?? DBNull.Value });
                     text = "$" + parameters.Count;
+                    break;
+                case TokenKind.Word when t.Is("COLLATE"):
+                    i++;
+                    continue;
+                case TokenKind.Word when t.Is("master") && i + 1 < tokens.Count && tokens[i + 1].Is("."):
+                    i++;
+                    continue;
+                case TokenKind.Word when t.Is("dbo") && i + 2 < tokens.Count && tokens[i + 1].Is(".") && (tokens[i + 2].Is("sysobjects") || tokens[i + 2].Is("sysdatabases")):
+                    text = "tsql";
+                    break;
+                case TokenKind.Word when t.Is("INFORMATION_SCHEMA") && i + 1 < tokens.Count && tokens[i + 1].Is("."):
+                    text = "tsql_information_schema";
                     break;
                 case TokenKind.Word:
                     text = TranslateWord(tokens, ref i);
@@ -197,6 +210,25 @@ public static class TSql
             return pgType;
         }
         return t.Text;
+    }
+
+    /// <summary>"ALTER TABLE t ADD a INT, b INT" adds each column with its own ADD in PostgreSQL.</summary>
+    private static List<Token> RepeatAdd(List<Token> tokens)
+    {
+        var result = new List<Token>();
+        var depth = 0;
+        var adding = false;
+        for (var i = 0; i < tokens.Count; i++)
+        {
+            var t = tokens[i];
+            result.Add(t);
+            if (t.Is("(")) depth++;
+            else if (t.Is(")")) depth--;
+            else if (t.Is("ADD") && depth == 0) adding = true;
+            else if (adding && depth == 0 && t.Is(",") && i + 1 < tokens.Count && !tokens[i + 1].Is("ADD") && !tokens[i + 1].Is("CONSTRAINT"))
+                result.Add(new Token(TokenKind.Word, "ADD"));
+        }
+        return result;
     }
 
     /// <summary>Rewrites "name = expr" items of every select list to "expr AS name".</summary>
@@ -487,7 +519,7 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
         }
 
         var key = name.ToLowerInvariant();
-        var definition = Scalar("SELECT definition FROM dbo.sys_procedures WHERE name = $1",
+        var definition = Scalar("SELECT definition FROM tsql.procedures WHERE name = $1",
             [new NpgsqlParameter { Value = key }]) as string
             ?? throw new TSqlException($"Could not find stored procedure '{name}'.", 2812);
         var tokens = TSql.Tokenize(definition);
@@ -550,7 +582,7 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
         var nameEnd = 3;
         while (nameEnd + 1 < tokens.Count && tokens[nameEnd].Is(".")) nameEnd += 2;
         var name = tokens[nameEnd - 1].Name.ToLowerInvariant();
-        Execute("INSERT INTO dbo.sys_procedures (name, definition) VALUES ($1, $2)",
+        Execute("INSERT INTO tsql.procedures (name, definition) VALUES ($1, $2)",
             [new NpgsqlParameter { Value = name }, new NpgsqlParameter { Value = sql.Trim() }]);
     }
 

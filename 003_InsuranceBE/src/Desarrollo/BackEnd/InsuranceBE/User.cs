@@ -71,7 +71,7 @@ namespace InsuranceBE
                     if (RolId > 0)
                     {
                         //4. BUSCA ROLENAME
-                        RolName = users.QueryAppNameById(connectionString, RolId);
+                        RolName = users.QueryRolNameById(connectionString, RolId);
                     }
                     else
                     {
@@ -131,7 +131,7 @@ namespace InsuranceBE
                         if (RolId > 0)
                         {
                             //4. BUSCA ROLENAME
-                            RolName = users.QueryAppNameById(connectionString, RolId);
+                            RolName = users.QueryRolNameById(connectionString, RolId);
                         }
                         else
                         {

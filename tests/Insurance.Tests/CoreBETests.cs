@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using CoreBE;
+using InsuranceBE;
+using Xunit;
+
+namespace Insurance.Tests
+{
+    // CoreBE and InsuranceBE calls that no screen reaches, through SqlClient and the SQL Server stand-in.
+    public class CoreBETests
+    {
+        private static readonly string Connection = ConfigurationManager.ConnectionStrings["ConnectionAsociados"].ConnectionString;
+        private readonly SQLServerControl control = new SQLServerControl { ConnectionString = Connection };
+
+        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+
+        private static IEnumerable<string> Column(DataSet ds, string column) =>
+            ds.Tables[0].Rows.Cast<DataRow>().Select(r => r[column].ToString().ToUpperInvariant());
+
+        private string NewTable()
+        {
+            var table = Unique("PRUEBA_");
+            control.CreateTable("CREATE TABLE " + table + " (RowId INT IDENTITY(1,1) PRIMARY KEY, NOMBRE NVARCHAR(50) NULL, INSURER_ID INT NULL REFERENCES INSURER(RowId))");
+            return table;
+        }
+
+        [Fact]
+        public void RolledBackInsertIsGoneAndCommittedOneStays()
+        {
+            var table = NewTable();
+            control.StartTransaction();
+            control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('deshecho')");
+            control.SaveTransaction("punto");
+            control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('deshecho tambien')");
+            control.RollBackTransaction();
+            control.StartTransaction();
+            control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('guardado')");
+            control.CommitTransaction();
+
+            Assert.Equal(new[] { "GUARDADO" }, Column(control.RunQuery("SELECT NOMBRE FROM " + table), "NOMBRE"));
+        }
+
+        [Fact]
+        public void TypedOutputParametersComeBackFromAProcedure()
+        {
+            control.RunScript("CREATE PROCEDURE " + Unique("SP_DOBLE_") + " @numero INT, @texto VARCHAR(50) OUTPUT, @doble INT OUTPUT AS BEGIN " +
+                              "SET @texto = 'n=' + CAST(@numero AS VARCHAR(10)); SET @doble = @numero * 2; SELECT @numero AS numero; END");
+            var name = Column(control.ListStoreProcedures(), "name").Last(n => n.StartsWith("SP_DOBLE_"));
+            var manager = new RunSpParametersManager();
+            manager.AgregarParametro("@numero", 21, 0, TipoDatos.Entero, eDireccion.Entrada);
+            manager.AgregarParametro("@texto", null, 50, TipoDatos.Caracter, eDireccion.Salida);
+            manager.AgregarParametro("@doble", null, 0, TipoDatos.Entero, eDireccion.Salida);
+
+            var result = manager.RunStoreProcedureDs(name, Connection);
+
+            var parameters = (List<ParametroSQL>)typeof(RunSpParametersManager).GetField("_Parametros", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+            Assert.Equal(21, result.Tables[0].Rows[0]["numero"]);
+            Assert.Equal("n=21", parameters[1].Valor);
+            Assert.Equal("42", parameters[2].Valor);
+        }
+
+        [Fact]
+        public void CatalogListsATableThatWasCreatedWithItsFieldsAndKeys()
+        {
+            var table = NewTable();
+            control.AddColumnsInTable("ALTER TABLE " + table + " ADD EDAD INT NULL, ALTA DATETIME NULL");
+
+            Assert.Contains(table, Column(control.ListTables(), "TABLE_NAME"));
+            Assert.Equal(new[] { "ALTA", "EDAD", "INSURER_ID", "NOMBRE", "ROWID" }, Column(control.ListFields(table), "COLUMN NAME").OrderBy(x => x));
+            Assert.Contains(table, control.ListPrimaryKeys().Tables[0].Rows.Cast<DataRow>().Where(r => r["Column_Name"].ToString() == "rowid").Select(r => r["TABLE_NAME"].ToString().ToUpperInvariant()));
+            Assert.Contains(table + "|INSURER", control.ListForeignKeys().Tables[0].Rows.Cast<DataRow>().Select(r => (r["FK_Table"] + "|" + r["PK_Table"]).ToUpperInvariant()));
+            Assert.True(control.IsTable(table));
+            Assert.True(control.IsColumnInTable(table, "edad"));
+            Assert.False(control.IsColumnInTable(table, "NO_EXISTE"));
+        }
+
+        [Fact]
+        public void DatabaseIsCreatedAndDropped()
+        {
+            var database = Unique("base_").ToLowerInvariant();
+
+            control.CreateDataBase(database);
+            Assert.Contains(database.ToUpperInvariant(), Column(control.ListDataBases(), "name"));
+            control.DeleteDataBase(database);
+            Assert.DoesNotContain(database.ToUpperInvariant(), Column(control.ListDataBases(), "name"));
+        }
+
+        [Fact]
+        public void RowIsDeletedThroughTheProcedure()
+        {
+            var id = new Users().InsertApp(2, 1, Connection, Unique("APP_"), "para borrar");
+
+            Assert.True(control.DeleteInTable("APP", id));
+            Assert.Empty(control.RunQuery("SELECT * FROM APP WHERE RowId=" + id).Tables[0].Rows);
+        }
+
+        [Fact]
+        public void UserAddedWithRoleAndAppIsValidatedAndAWrongPasswordRefused()
+        {
+            var name = Unique("usuario") + "@insurance.localhost";
+            var id = new Users().AddNewUser(2, 1, Connection, name, "Clave123", "Administrator", "Insurance");
+
+            var user = new User(1, name, Connection, "Clave123");
+            Assert.True(user.Validate);
+            Assert.Equal(id, user.UserId);
+            Assert.Equal("Administrator", user.RolName);
+            Assert.Equal("Insurance", user.AppName);
+            Assert.False(new User(1, name, Connection, "otra").Validate);
+        }
+    }
+}
