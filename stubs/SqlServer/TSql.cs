@@ -344,7 +344,7 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
                 if (p < tokens.Count && tokens[p].Is("="))
                 {
                     p++;
-                    variable.Value = Evaluate(UntilComma(tokens, ref p), type, vars);
+                    variable.Value = Evaluate(Until(tokens, ref p, stopAtStatement: true, stopAtComma: true), type, vars);
                 }
                 vars[name] = variable;
                 if (p < tokens.Count && tokens[p].Is(",")) { p++; continue; }
@@ -378,8 +378,8 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
         Execute(Translate(statement, vars, out var parameters), parameters);
     }
 
-    /// <summary>Tokens of one statement: up to ';', or (stopAtStatement) the next statement at depth 0.</summary>
-    private static List<Token> Until(List<Token> tokens, ref int p, bool stopAtStatement)
+    /// <summary>Tokens of one statement: up to ';', or (stopAtStatement) the next statement at depth 0, or (stopAtComma) a ','.</summary>
+    private static List<Token> Until(List<Token> tokens, ref int p, bool stopAtStatement, bool stopAtComma = false)
     {
         var start = p;
         var depth = 0;
@@ -388,25 +388,10 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
             var t = tokens[p];
             if (t.Is("(") || t.Is("CASE")) depth++;
             else if (t.Is(")") || (t.Is("END") && depth > 0)) depth--;
-            else if (depth == 0 && (t.Is(";") || t.Is("ELSE") || t.Is("END"))) break;
+            else if (depth == 0 && (t.Is(";") || t.Is("ELSE") || t.Is("END") || stopAtComma && t.Is(","))) break;
             else if (depth == 0 && stopAtStatement && p > start && (StatementStarts.Contains(t.Text) && t.Kind == TokenKind.Word
                      || t.Is("INSERT") || t.Is("UPDATE") || t.Is("DELETE") || t.Is("SELECT") && !tokens[p - 1].Is("(")))
                 break;
-        }
-        return tokens.GetRange(start, p - start);
-    }
-
-    private static List<Token> UntilComma(List<Token> tokens, ref int p)
-    {
-        var start = p;
-        var depth = 0;
-        for (; p < tokens.Count; p++)
-        {
-            var t = tokens[p];
-            if (t.Is("(") || t.Is("CASE")) depth++;
-            else if (t.Is(")") || (t.Is("END") && depth > 0)) depth--;
-            else if (depth == 0 && (t.Is(",") || t.Is(";") || t.Kind == TokenKind.Word && StatementStarts.Contains(t.Text)
-                     || t.Is("INSERT") || t.Is("UPDATE") || t.Is("DELETE") || t.Is("SELECT"))) break;
         }
         return tokens.GetRange(start, p - start);
     }
@@ -492,7 +477,7 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
                 argName = tokens[p].Text;
                 p += 2;
             }
-            var value = UntilComma(tokens, ref p);
+            var value = Until(tokens, ref p, stopAtStatement: true, stopAtComma: true);
             if (value.Count > 0 && value[^1].Is("OUTPUT")) value.RemoveAt(value.Count - 1);
             args.Add((argName, Evaluate(value, "SQL_VARIANT", vars)));
             if (p < tokens.Count && tokens[p].Is(",")) p++; else break;
