@@ -112,19 +112,17 @@ namespace SqlServerStandIn
             {
                 Host = settings.PgHost, Port = settings.PgPort, Username = user, Password = password, SearchPath = "dbo,tsql,public",
             };
-            var prepared = false;
             lock (Gate)
             {
-                if (!Ready.Contains(database)) prepared = Prepare(settings, server, database);
+                if (!Ready.Contains(database)) Prepare(settings, server, database);
                 Ready.Add(database);
             }
             var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = database }.ConnectionString);
             connection.Open();
-            if (prepared) connection.ReloadTypes();
             return connection;
         }
 
-        private static bool Prepare(Settings settings, NpgsqlConnectionStringBuilder server, string database)
+        private static void Prepare(Settings settings, NpgsqlConnectionStringBuilder server, string database)
         {
             using (var admin = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = "postgres" }.ConnectionString))
             {
@@ -133,17 +131,16 @@ namespace SqlServerStandIn
                 if (Convert.ToInt32(exists.ExecuteScalar()) == 0)
                     new NpgsqlCommand($"CREATE DATABASE \"{database.Replace("\"", "\"\"")}\"", admin).ExecuteNonQuery();
             }
-            using var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = database }.ConnectionString);
+            using var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(server.ConnectionString) { Database = database, ApplicationName = "prepare" }.ConnectionString);
             connection.Open();
             using var check = new NpgsqlCommand("SELECT count(*) FROM pg_namespace WHERE nspname = 'dbo'", connection);
-            if (Convert.ToInt32(check.ExecuteScalar()) > 0) return false;
+            if (Convert.ToInt32(check.ExecuteScalar()) > 0) return;
             using var transaction = connection.BeginTransaction();
             new NpgsqlCommand(Prelude, connection).ExecuteNonQuery();
             var interpreter = new Interpreter(connection, new Discard());
             foreach (var batch in TSql.SplitBatches(File.ReadAllText(settings.SchemaScript)))
                 interpreter.Run(batch, new Dictionary<string, Variable>(StringComparer.OrdinalIgnoreCase));
             transaction.Commit();
-            return true;
         }
 
         private sealed class Discard : IResultSink
