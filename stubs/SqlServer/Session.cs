@@ -113,7 +113,6 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
     /// <summary>Runs a request; inside a transaction an error undoes only that request, as SQL Server does.</summary>
     private void Request(Action action)
     {
-        var done = (byte)(inProcedure ? 0xFE : 0xFD);
         var savepoint = inTransaction;
         try
         {
@@ -127,7 +126,7 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
             if (savepoint && inTransaction) Plain("ROLLBACK TO SAVEPOINT tds_request");
             var (number, severity) = e is TSqlException t ? (t.Number, t.Severity) : (50000, (byte)16);
             output.Error(number, severity, e is PostgresException p ? p.MessageText : e.Message);
-            output.Done(inProcedure ? (byte)0xFE : done, TokenWriter.DoneError, 0);
+            output.Done(inProcedure ? (byte)0xFE : (byte)0xFD, TokenWriter.DoneError, 0);
         }
         finally
         {
