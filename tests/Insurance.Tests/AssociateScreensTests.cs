@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using InsuranceBE;
 using Xunit;
@@ -56,8 +57,18 @@ namespace Insurance.Tests
             Assert.Equal(logo, (byte[])row["LOGO"]);
             Assert.Equal(new[] { first, second }, InsurersOf((int)row["RowId"]));
             Thread.Sleep(500);
-            Assert.NotEmpty(WebSession.LastActivationLink(mail));
             Assert.Contains("Hola Laura Garza", WebSession.MailLog());
+
+            // The welcome link is the new associate's own: setting a password there signs it in as that associate
+            var newcomer = new WebSession();
+            var active = WebSession.Body(newcomer.Get(WebSession.LastActivationLink(mail)));
+            var userId = Regex.Match(active, "name=\"idUser\" value=\"(\\d+)\"").Groups[1].Value;
+            Assert.Equal(new Users().ValidateUserExist(Connection, mail).ToString(), userId);
+            var changed = newcomer.Post("/Login/ChangePassword", "idUser", userId, "accessKey", "Bienvenida1", "accessKeyConfirm", "Bienvenida1");
+            Assert.Equal("/Certificados/GetCertificados", changed.Headers.Location.OriginalString);
+            Assert.Contains(">" + mail + "</option>", WebSession.Body(newcomer.Get("/Certificados/GetCertificados")));
+            Assert.Equal("/Certificados/GetCertificados", new WebSession().SignIn(mail, "Bienvenida1").Headers.Location.OriginalString);
+            Assert.Equal("/Aseguradora/Aseguradora", new WebSession().SignIn("admin@insurance.localhost", "Admin123").Headers.Location.OriginalString);
         }
 
         [Fact]

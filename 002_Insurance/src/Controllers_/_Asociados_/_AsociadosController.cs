@@ -135,7 +135,8 @@ namespace Insurance.Controllers.Asociados
                     modelmail.firstName = model.firstName;
                     modelmail.lastName = model.lastName;
                     modelmail.email = model.email;
-                    modelmail.id = idUser;
+                    // La liga de activacion es para el usuario del nuevo asociado
+                    if (isSuccessAsociado) modelmail.id = bl.PostUserAsociado(model.email, idUser);
                     sendMailAsociado(modelmail);
                 }
 

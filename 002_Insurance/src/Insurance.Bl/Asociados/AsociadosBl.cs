@@ -101,6 +101,12 @@ namespace Insurance.Bl.Asociados
             return (result>0?true: false);
         }
 
+        public int PostUserAsociado(string mail, int idUser)
+        {
+            // El usuario del asociado es su correo; nadie conoce el password hasta que la liga de activacion lo asigna
+            return new UserDal().AddUser(mail, Guid.NewGuid().ToString("N"), Insurance.Utils.RolType.Associate.ToString(), idUser);
+        }
+
         public bool PutAsociados(AsociadosModel model, HttpPostedFileBase file,string fileOriginal, int idUser)
         {
             bool result = false;

@@ -73,6 +73,20 @@ namespace Insurance.Dal
         }
 
         /// <summary>
+        /// Metodo para dar de alta un usuario con su rol en la aplicacion
+        /// </summary>
+        /// <param name="userName">Nombre de la cuenta o correo</param>
+        /// <param name="password">Password de acceso al sistema</param>
+        /// <param name="rolName">Nombre del rol</param>
+        /// <param name="idUser">Id del usuario que da de alta</param>
+        /// <returns>Id del nuevo usuario</returns>
+        public int AddUser(string userName, string password, string rolName, int idUser)
+        {
+            InsuranceBE.Users protocol = new InsuranceBE.Users();
+            return protocol.AddNewUser(idUser, 1, _Conection, userName, password, rolName, "Insurance");
+        }
+
+        /// <summary>
         /// Metodo para obtenr el rol de un usuario mediante el Id
         /// </summary>
         /// <param name="idUser">Id del usuario para validar</param>
