@@ -146,7 +146,7 @@ namespace SqlServerStandIn
         private sealed class Discard : IResultSink
         {
             public void ResultSet(NpgsqlDataReader reader) { while (reader.Read()) { } }
-            public void Done(long rowCount) { }
+            public void Done(StatementType kind, long rowCount) { }
         }
     }
 }

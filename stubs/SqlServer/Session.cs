@@ -276,9 +276,19 @@ public sealed class Session(TcpClient client, Settings settings) : IResultSink
             }
             rows++;
         }
-        Done(rows);
+        Done(StatementType.Select, rows);
     }
 
-    public void Done(long rowCount) =>
-        output.Done(inProcedure ? (byte)0xFF : (byte)0xFD, TokenWriter.DoneMore | TokenWriter.DoneCount, rowCount);
+    // The statement's kind goes in the DONE token: SqlClient adds the row counts of all but a SELECT's to
+    // RecordsAffected, and a statement that changes no rows by nature (DDL) carries no count
+    public void Done(StatementType kind, long rowCount)
+    {
+        var command = kind switch
+        {
+            StatementType.Select => 0xC1, StatementType.CreateTableAs => 0xC2, StatementType.Insert => 0xC3,
+            StatementType.Delete => 0xC4, StatementType.Update => 0xC5, _ => 0,
+        };
+        output.Done(inProcedure ? (byte)0xFF : (byte)0xFD,
+            command == 0 ? TokenWriter.DoneMore : (ushort)(TokenWriter.DoneMore | TokenWriter.DoneCount), rowCount, (ushort)command);
+    }
 }

@@ -37,7 +37,7 @@ public sealed class Variable(string tsqlType, object? value)
 public interface IResultSink
 {
     void ResultSet(NpgsqlDataReader reader);
-    void Done(long rowCount);
+    void Done(StatementType kind, long rowCount);
 }
 
 public static class TSql
@@ -451,7 +451,9 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
         {
             if (reader.FieldCount > 0) { sink.ResultSet(reader); sent = true; }
         } while (reader.NextResult());
-        if (!sent) sink.Done(Math.Max(reader.RecordsAffected, 0));
+#pragma warning disable CS0618 // Statements: each statement's kind (the command tag) for a plain NpgsqlCommand
+        if (!sent) sink.Done(reader.Statements[^1].StatementType, Math.Max(reader.RecordsAffected, 0));
+#pragma warning restore CS0618
     }
 
     // ---- EXEC ----
@@ -567,7 +569,7 @@ public sealed class Interpreter(NpgsqlConnection pg, IResultSink sink)
         var nameEnd = 3;
         while (nameEnd + 1 < tokens.Count && tokens[nameEnd].Is(".")) nameEnd += 2;
         var name = tokens[nameEnd - 1].Name.ToLowerInvariant();
-        Execute("INSERT INTO tsql.procedures (name, definition) VALUES ($1, $2)",
+        Scalar("INSERT INTO tsql.procedures (name, definition) VALUES ($1, $2)",
             [new NpgsqlParameter { Value = name }, new NpgsqlParameter { Value = sql.Trim() }]);
     }
 

@@ -259,9 +259,9 @@ public sealed class TokenWriter
             t.USVarChar(message); t.BVarChar("SqlServerStandIn"); t.BVarChar(""); t.Int(1);
         });
 
-    public void Done(byte token, ushort status, long rowCount)
+    public void Done(byte token, ushort status, long rowCount, ushort command = 0xC1)
     {
-        Byte(token); UShort(status); UShort(0xC1); Long(rowCount);
+        Byte(token); UShort(status); UShort(command); Long(rowCount);
     }
 
     public void TypeInfo(TypeInfo info)

@@ -34,14 +34,18 @@ namespace Insurance.Tests
             var table = NewTable();
             control.StartTransaction();
             control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('deshecho')");
+            Assert.Equal(new[] { "DESHECHO" }, Column(control.RunQuery("SELECT NOMBRE FROM " + table), "NOMBRE"));
             control.SaveTransaction("punto");
             control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('deshecho tambien')");
             control.RollBackTransaction();
             control.StartTransaction();
-            control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('guardado')");
+            control.RunScript("INSERT INTO " + table + " (NOMBRE) VALUES ('guardado'); INSERT INTO " + table + " (NOMBRE) VALUES ('guardado tambien')");
+            Assert.Equal(2, control.AffectedRows);
             control.CommitTransaction();
+            control.RunScript("UPDATE " + table + " SET NOMBRE = 'nadie' WHERE NOMBRE = 'nadie'");
+            Assert.Equal(0, control.AffectedRows);
 
-            Assert.Equal(new[] { "GUARDADO" }, Column(control.RunQuery("SELECT NOMBRE FROM " + table), "NOMBRE"));
+            Assert.Equal(new[] { "GUARDADO", "GUARDADO TAMBIEN" }, Column(control.RunQuery("SELECT NOMBRE FROM " + table + " ORDER BY RowId"), "NOMBRE"));
         }
 
         [Fact]

@@ -302,6 +302,7 @@ namespace CoreBE
                 }
 
                 SqlDataAdapter da = new SqlDataAdapter(SQLQuery, this.conn);
+                da.SelectCommand.Transaction = this.sqlTransaccion;
                 dsRet = new DataSet();
                 da.Fill(dsRet, "SQLQuery");
             }
