@@ -66,7 +66,15 @@ namespace Insurance.Tests
             Assert.Equal(new Users().ValidateUserExist(Connection, mail).ToString(), userId);
             var changed = newcomer.Post("/Login/ChangePassword", "idUser", userId, "accessKey", "Bienvenida1", "accessKeyConfirm", "Bienvenida1");
             Assert.Equal("/Certificados/GetCertificados", changed.Headers.Location.OriginalString);
-            Assert.Contains(">" + mail + "</option>", WebSession.Body(newcomer.Get("/Certificados/GetCertificados")));
+            // Signed in, it is offered its ASSOCIATE RowId, and the clients it saves are stored and listed under it
+            var associateId = row["RowId"].ToString();
+            Assert.Contains("<option value=\"" + associateId + "\" selected>" + mail + "</option>", WebSession.Body(newcomer.Get("/Certificados/GetCertificados")));
+            Assert.Contains("<option value=\"" + associateId + "\"", WebSession.Body(newcomer.Get("/Clientes/Clientes")));
+            var rfc = "NUE" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Assert.Contains("\"finalizado\":true", WebSession.Body(newcomer.Post("/Clientes/SaveClientes", "id", "0", "idAssociate", associateId,
+                "firstName", "Ana", "lastName", "Rios", "rfc", rfc, "insurers", first.ToString())));
+            var client = new Clients().QueryViewClientsByuserAssociateId(Connection, (int)row["RowId"]).Rows.Cast<DataRow>().Single(r => (string)r["RFC"] == rfc);
+            Assert.Contains("{\"idClient\":" + client["RowId"] + ",", WebSession.Body(newcomer.Post("/Certificados/GetClient", "associateId", associateId, "idClient", "")));
             Assert.Equal("/Certificados/GetCertificados", new WebSession().SignIn(mail, "Bienvenida1").Headers.Location.OriginalString);
             Assert.Equal("/Aseguradora/Aseguradora", new WebSession().SignIn("admin@insurance.localhost", "Admin123").Headers.Location.OriginalString);
         }

@@ -35,6 +35,9 @@ namespace Insurance.Tests
             var id = (int)Client(rfc)["RowId"];
             Assert.Contains(rfc, WebSession.Body(session.Get("/Clientes/Clientes?idAssociate=1")));
             Assert.Equal(new[] { first, second }, InsurersOf(id));
+            var view = new Clients().QueryViewClientInsurer(Connection, id);
+            Assert.Equal(new[] { first, second }, view.Tables["ASSOCIATE_INSURER"].Rows.Cast<DataRow>().Select(r => (int)r["INSURER_ID"]).OrderBy(x => x).ToArray());
+            Assert.Equal(1, (int)view.Tables["ASSOCIATE"].Rows.Cast<DataRow>().Single()["RowId"]);
 
             var edited = session.Post("/Clientes/SaveEditClientes", "id", id.ToString(), "idAssociate", "1", "firstName", "Mario", "lastName", "Lopez Cambiado",
                 "rfc", rfc, "insurers", third.ToString());

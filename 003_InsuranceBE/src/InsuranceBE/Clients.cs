@@ -43,7 +43,7 @@ namespace InsuranceBE
             control.ConnectionString = ConnectionString;
             DataTable dt = QueryClientInsurer(ConnectionString, clientId);
             dt.TableName = "ASSOCIATE_INSURER";
-            DataSet ds1 = control.RunQuery("SELECT * FROM ASSOCIATE WHERE EnableSystem=1 AND CLIENT_ID=" + clientId);
+            DataSet ds1 = control.RunQuery("SELECT * FROM ASSOCIATE WHERE EnableSystem=1 AND RowId=(SELECT ASSOCIATE_ID FROM CLIENT WHERE RowId=" + clientId + ")");
             DataTable dt1 = ds1.Tables[0];
             dt1.TableName = "ASSOCIATE";
             ds.Tables.Add(dt.Copy());

@@ -93,8 +93,10 @@ namespace Insurance.Bl.Certificados
             }
             else
             {
+                // El asociado del usuario en sesion (USERS.USER_NAME = ASSOCIATE.MAIL)
+                var dsAs = broker.GetAssociate(session.GetIdUserSession());
                 list.Add(new Associate {
-                    idAssociate = session.GetIdUserSession(),
+                    idAssociate = int.Parse(dsAs.Tables["ASSOCIATE"].Rows[0]["RowId"].ToString()),
                     NameAssociate = session.GetNameUserInSession(),
                 })
                 ;
