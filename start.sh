@@ -45,7 +45,8 @@ for _ in $(seq 1 60); do (echo >/dev/tcp/127.0.0.1/$SQL_PORT) 2>/dev/null && bre
 nohup python3 -u -m smtpd -n -c DebuggingServer 127.0.0.1:$SMTP_PORT >"$RUN/smtp.log" 2>&1 &
 echo $! >"$RUN/smtp.pid"
 
-nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
+# The web root is served at / and, as a site deployed under a virtual path, at /Insurance/ too
+nohup fastcgi-mono-server4 /applications=/:"$WEB",/Insurance:"$WEB" /socket=tcp:127.0.0.1:$FASTCGI_PORT \
     >"$RUN/fastcgi.log" 2>&1 &
 echo $! >"$RUN/fastcgi.pid"
 

@@ -102,6 +102,17 @@ namespace Insurance.Tests
         }
 
         [Fact]
+        public void DetailOfAnAssociateWithNoStoredLogoShowsItsData()
+        {
+            var session = Administrator();
+            var mail = SaveNew(session, null, NewInsurer("Primera " + Guid.NewGuid().ToString("N")));
+            var id = (int)Associate(mail)["RowId"];
+            new CoreBE.SQLServerControl { ConnectionString = Connection }.RunQuery("UPDATE ASSOCIATE SET LOGO = NULL WHERE RowId = " + id);
+
+            Assert.Contains("value=\"" + mail + "\"", WebSession.Body(session.Get("/Asociados/GetAsociadosDetail?idAsociado=" + id)));
+        }
+
+        [Fact]
         public void TheAssociateManualDownloadsAsAPdf()
         {
             var response = Administrator().Get("/Asociados/DownloadPdf");

@@ -105,6 +105,8 @@ namespace Insurance.Tests
             var text = Process.Start(new ProcessStartInfo("pdftotext", file + " -") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
             Assert.Contains("FNO010101AAA", text);
             Assert.Contains("Av. Juarez", text);
+            // Saved without the continuation-of-journey box ticked, it says so
+            Assert.Contains("viaje?</th><td>NO</td>", WebSession.Body(session.Get("/Certificados/PreViewpdf?id=" + id)));
         }
 
         [Fact]

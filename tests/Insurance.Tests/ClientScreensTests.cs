@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Insurance.Tests
 {
-    // The clients' screens as a signed-in associate uses them, for its own clients.
+    // The clients' screens as a signed-in associate uses them: its own clients, and no other associate's.
     public class ClientScreensTests
     {
         private static readonly string Connection = ConfigurationManager.ConnectionStrings["ConnectionAsociados"].ConnectionString;
@@ -44,6 +44,32 @@ namespace Insurance.Tests
             Assert.Contains("\"finalizado\":true", WebSession.Body(edited));
             Assert.Equal("Lopez Cambiado", Client(rfc)["FIRST_LAST_NAME"]);
             Assert.Equal(new[] { third }, InsurersOf(id));
+        }
+
+        [Fact]
+        public void AnAssociateIsShownNeitherTheClientsNorAClientOfAnotherAssociate()
+        {
+            var other = new Associates().InsertAssociate(2, 1, Connection, "Otro Asociado", "Otro", "", "", "Asociado", "", "OTR800101AAA",
+                "otro" + Guid.NewGuid().ToString("N") + "@insurance.localhost", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
+                new byte[0]);
+            var rfc = "AJE" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var id = new Clients().InsertViewClient(1, 1, Connection, other, "Julia Ajena", "Julia", "", "Ajena", "", rfc, "", "", "", "", "", "", "",
+                "", "", "", "", "", "", "", "", "", "", new int[0]);
+            var session = new WebSession();
+            session.SignIn("asociado@insurance.localhost", "Asociado123");
+
+            Assert.DoesNotContain(rfc, WebSession.Body(session.Get("/Clientes/Clientes?idAssociate=" + other)));
+            Assert.DoesNotContain(rfc, WebSession.Body(session.Get("/Clientes/GetClientesDetail?idClient=" + id)));
+            Assert.Contains("\"Data\":[]", WebSession.Body(session.Post("/Certificados/GetClient", "associateId", other.ToString())));
+            Assert.Contains("\"finalizado\":false", WebSession.Body(session.Post("/Clientes/SaveEditClientes", "id", id.ToString(), "idAssociate", "1",
+                "firstName", "Julia", "lastName", "Cambiada", "rfc", rfc)));
+            Assert.Contains("\"finalizado\":false", WebSession.Body(session.Post("/Clientes/SaveClientes", "id", "0", "idAssociate", other.ToString(),
+                "firstName", "Otra", "lastName", "Ajena", "rfc", rfc)));
+            Assert.Equal("Ajena", new Clients().QueryViewClientsByuserAssociateId(Connection, other).Rows.Cast<DataRow>().Single()["FIRST_LAST_NAME"]);
+            // The administrator sees every associate's clients
+            var administrator = new WebSession();
+            administrator.SignIn("admin@insurance.localhost", "Admin123");
+            Assert.Contains(rfc, WebSession.Body(administrator.Get("/Clientes/GetClientesDetail?idClient=" + id)));
         }
     }
 }

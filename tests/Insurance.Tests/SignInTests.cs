@@ -26,6 +26,21 @@ namespace Insurance.Tests
         }
 
         [Fact]
+        public void UnderAVirtualPathTheProgramFindsItsConnectionString()
+        {
+            var session = new WebSession();
+            var signIn = session.Post("/Insurance/", "nickNameOrEmail", "admin@insurance.localhost", "accessKey", "Admin123");
+            var name = "Virtual " + Guid.NewGuid().ToString("N");
+            var insurer = new Insurers().InsertInsurer(2, 1, Connection, "V", name, "555", "v@seguro.example", new byte[] { 1 }, new byte[0]);
+
+            Assert.Equal("/Insurance/Aseguradora/Aseguradora", signIn.Headers.Location.OriginalString);
+            Assert.Contains(name, WebSession.Body(session.Get("/Insurance/Aseguradora/Aseguradora")));
+            Assert.Contains("<option value=\"1\"", WebSession.Body(session.Get("/Insurance/Certificados/GetCertificados")));
+            Assert.Contains("\"finalizado\":true", WebSession.Body(session.Post("/Insurance/Asociados/SaveAsociados", "IptAsociadosAddGeneralFistName", "Vera",
+                "IptAsociadosAddContactMail", "virtual" + Guid.NewGuid().ToString("N") + "@insurance.localhost", "IptPostAssociadosListInsurance", insurer.ToString())));
+        }
+
+        [Fact]
         public void WrongPasswordStaysOnTheFormWithTheError()
         {
             var response = new WebSession().SignIn("admin@insurance.localhost", "not-the-password");

@@ -180,8 +180,8 @@ namespace Insurance.Bl.Asociados
                     extCompany= dt.Rows[i]["EXTENSION_COMPANY"].ToString(),
                     turn= dt.Rows[i]["TURN"].ToString(),
                     id = int.Parse(dt.Rows[i]["RowId"].ToString()),
-                    image = Convert.ToBase64String((byte[])dt.Rows[i]["LOGO"]),
-                    file =(byte[]) dt.Rows[i]["LOGO"]
+                    image = dt.Rows[i]["LOGO"] != DBNull.Value ? Convert.ToBase64String((byte[])dt.Rows[i]["LOGO"]) : "",
+                    file = dt.Rows[i]["LOGO"] as byte[]
             };
             }
             return model;
@@ -191,7 +191,7 @@ namespace Insurance.Bl.Asociados
         {
             string valor = string.Empty;
 
-            var rootWebConfig = WebConfigurationManager.OpenWebConfiguration("/MyWebSiteRoot");
+            var rootWebConfig = WebConfigurationManager.OpenWebConfiguration("~");
 
             if (rootWebConfig.ConnectionStrings.ConnectionStrings.Count > 0)
             {

@@ -174,7 +174,7 @@ namespace Insurance.Controllers.Certificados
                 /// <summary>
                 /// Gets entities client by associate identifier.
                 /// </summary>
-                lista = certBl.GetClientToPrincipal(associateId);
+                if (certBl.IsAssociateOfSession(associateId.ToString())) lista = certBl.GetClientToPrincipal(associateId);
 
             }
             catch (Exception ex)

@@ -16,6 +16,7 @@ namespace Insurance.Controllers.Clientes
         {
             // Asociados que puede ver el usuario: todos para el administrador, el propio para un asociado
             ViewBag.associates = new CertificadosBl().GetCertificatePrincipal().Associate;
+            if (!new CertificadosBl().IsAssociateOfSession(idAssociate.ToString())) idAssociate = null;
             ViewBag.idAssociate = idAssociate;
             return View(idAssociate.HasValue ? new ClientesBl().GetAssociateClientList(idAssociate.Value) : new List<ClientModel>());
         }
@@ -23,12 +24,20 @@ namespace Insurance.Controllers.Clientes
         public ActionResult GetClientesDetail(int idClient)
         {
             var bl = new ClientesBl();
+            if (!IsClientOfSession(idClient)) return HttpNotFound();
             return Detail(bl.GetClientesListById(idClient), bl.GetClientInsurance(idClient));
         }
 
         public ActionResult PostClientesDetail(string idAssociate)
         {
             return Detail(new ClientModel { idAssociate = idAssociate }, new int[0]);
+        }
+
+        // Un cliente de un asociado que el usuario puede ver
+        private static bool IsClientOfSession(int idClient)
+        {
+            var client = new ClientesBl().GetClientesListById(idClient);
+            return client != null && new CertificadosBl().IsAssociateOfSession(client.idAssociate);
         }
 
         private ActionResult Detail(ClientModel model, int[] insurers)
@@ -42,7 +51,7 @@ namespace Insurance.Controllers.Clientes
         public JsonResult SaveClientes(ClientModel model, int[] insurers)
         {
             var idUser = int.Parse(Session["idUser"].ToString());
-            var isSuccess = new ClientesBl().PostClientes(model, idUser, insurers ?? new int[0]);
+            var isSuccess = new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PostClientes(model, idUser, insurers ?? new int[0]);
             return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgSaveSuccess : ResourceMsgs.MsgSaveFail });
         }
 
@@ -50,7 +59,7 @@ namespace Insurance.Controllers.Clientes
         public JsonResult SaveEditClientes(ClientModel model, int[] insurers)
         {
             var idUser = int.Parse(Session["idUser"].ToString());
-            var isSuccess = new ClientesBl().PutClientes(model, idUser, insurers ?? new int[0]);
+            var isSuccess = IsClientOfSession(model.id) && new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PutClientes(model, idUser, insurers ?? new int[0]);
             return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgUpdateSucces : ResourceMsgs.MsgUpdateFail });
         }
     }

@@ -26,7 +26,7 @@ namespace Insurance.Bl.Certificados
                 result.color = data.Rows[i]["COLOR"].ToString();
                 result.Contenedor1 = data.Rows[i]["CONTENEDOR1_DESCRIPCION"].ToString();
                 result.Contenedor2 = data.Rows[i]["CONTENEDOR2_DESCRIPCION"].ToString();
-                result.ContinuacionViaje = "SI";
+                result.ContinuacionViaje = GetCertificateById(idCertificate).ContinuadeViaje ? "SI" : "NO";
                 result.Country = data.Rows[i]["PAIS"].ToString();
                 result.CP = data.Rows[i]["CP"].ToString();
                 result.DateLastUpdate = data.Rows[i]["LastUpdateDate"].ToString();
@@ -105,6 +105,12 @@ namespace Insurance.Bl.Certificados
             result.Associate = list;
 
             return result;
+        }
+
+        // El administrador ve a todos los asociados; un asociado solo a si mismo
+        public bool IsAssociateOfSession(string idAssociate)
+        {
+            return new SessionBl().IsadminRol() || GetCertificatePrincipal().Associate.Exists(a => a.idAssociate.ToString() == idAssociate);
         }
 
         public bool UpdateCertificate(int idCertificate, int status)

@@ -116,7 +116,7 @@ namespace Insurance.Dal
         public string ConsultasSQL(string pNombreConexión)
         {
             string cadenaConexion = string.Empty;
-            System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("/MyWebSiteRoot");
+            System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");
             if (oConfig.ConnectionStrings.ConnectionStrings.Count > 0)
             {
                 var connectionString = oConfig.ConnectionStrings.ConnectionStrings[pNombreConexión];
