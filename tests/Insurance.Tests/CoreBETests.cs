@@ -114,6 +114,8 @@ namespace Insurance.Tests
             Assert.Equal("Administrator", user.RolName);
             Assert.Equal("Insurance", user.AppName);
             Assert.False(new User(1, name, Connection, "otra").Validate);
+            // The list of users does not hand out the password in clear
+            Assert.NotEqual("Clave123", new Users().QueryUser(Connection).Rows.Cast<DataRow>().Single(r => (string)r["USER_NAME"] == name)["PASSWORD"].ToString());
         }
     }
 }

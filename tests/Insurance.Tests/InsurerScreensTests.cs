@@ -87,5 +87,25 @@ namespace Insurance.Tests
             Assert.Equal(csv, (byte[])Insurer(id)["CSV"]);
             Assert.Equal(new[] { "Maquinaria|Industria|Nuevo" }, CsvRows(id));
         }
+
+        [Fact]
+        public void ACsvWithTooFewColumnsIsRefusedAndNoRowIsLost()
+        {
+            var session = Administrator();
+            var shortCsv = Encoding.UTF8.GetBytes("Descripcion,LME\nAbarrotes,1000\n");
+            var name = "Corta " + Guid.NewGuid().ToString("N");
+            var refused = session.PostMultipart("/Aseguradora/SaveAseguradora", new[] { "IptNameAddAseguradora", name }, "file1", null, "IptFilecsv", shortCsv);
+
+            Assert.Contains("\"finalizado\":false", WebSession.Body(refused));
+            Assert.DoesNotContain(new Insurers().QueryInsurer(Connection).Rows.Cast<DataRow>(), r => (string)r["NAME"] == name);
+
+            // An edit with it keeps the insurer's rows
+            var id = SaveNew(session, name, new byte[] { 1 });
+            var edited = session.PostMultipart("/Aseguradora/SaveEditAseguradora",
+                new[] { "IptIdInsurer", id.ToString(), "IptNameEditAseguradora", name, "ItpActive", "on", "IptImageInsurance", "", "IptPutFileLastCsv", "" },
+                "file1Put", null, "IptFilecsv", shortCsv);
+            Assert.Contains("\"finalizado\":false", WebSession.Body(edited));
+            Assert.Equal(new[] { "Abarrotes|Comercio|Sin mensaje", "Ropa, calzado|Textil|Revisar" }, CsvRows(id));
+        }
     }
 }

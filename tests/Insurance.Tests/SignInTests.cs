@@ -89,8 +89,13 @@ namespace Insurance.Tests
             var changed = session.Post("/Login/ChangePassword", "idUser", userId.ToString(), "accessKey", "Nueva456", "accessKeyConfirm", "Nueva456");
             Assert.Equal("/Certificados/GetCertificados", changed.Headers.Location.OriginalString);
 
-            var signIn = new WebSession().SignIn(mail, "Nueva456");
+            var signedIn = new WebSession();
+            var signIn = signedIn.SignIn(mail, "Nueva456");
             Assert.Equal("/Certificados/GetCertificados", signIn.Headers.Location.OriginalString);
+            // A user with no associate of its mail is offered none
+            var page = signedIn.Get("/Certificados/GetCertificados");
+            Assert.Equal(HttpStatusCode.OK, page.StatusCode);
+            Assert.DoesNotContain("selected>", WebSession.Body(page));
         }
     }
 }

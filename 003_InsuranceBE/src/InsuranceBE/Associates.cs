@@ -106,7 +106,7 @@ namespace InsuranceBE
                 //Obteniendo Associate
                 asociate_table = data.Tables[0];
                 asociate_table.TableName = "ASSOCIATE";
-                associateId = (int)asociate_table.Rows[0]["RowId"];
+                if (asociate_table.Rows.Count > 0) associateId = (int)asociate_table.Rows[0]["RowId"];
 
                 //Obteniendo Insurers asociadas
                 SQLServerControl DataBase = new SQLServerControl();

@@ -56,10 +56,10 @@ namespace InsuranceBE
             return rowId;
         }
 
-        public bool InsertCsvInsurer(int userId, int appId, string ConnectionString, int insurerId, DataTable dtcsv)
+        public bool InsertCsvInsurer(int userId, int appId, string ConnectionString, int insurerId, DataTable dtcsv, SQLServerControl transaction = null)
         {
             bool flag = true;
-            SQLServerControl control = new SQLServerControl();
+            SQLServerControl control = transaction ?? new SQLServerControl();
             control.ConnectionString = ConnectionString;
             string[] columns = new string[] { "INSURER_ID", "DESCRIPCION", "LME", "MAX_MOUNT", "COND", "SA_MAXIMA", "GPO_GIRO", "GIRO", "MENSAJE" };
             try
@@ -90,15 +90,22 @@ namespace InsuranceBE
             string[] columns = new string[] { "CODE", "NAME", "PHONE", "MAIL", "LOGO", "CSV" };
             object[] data = new object[] { code, name, phone, mail, logo, csvByte };
 
+            // La aseguradora y los renglones de su CSV se guardan juntos o ninguno
+            control.StartTransaction();
             int rowId = control.InsertInTable(userId, appId, "INSURER", columns, data);
 
             try
             {
-                bool flag = InsertCsvInsurer(userId, appId, ConnectionString, rowId, dtcsv);
+                if (dtcsv != null)
+                {
+                    bool flag = InsertCsvInsurer(userId, appId, ConnectionString, rowId, dtcsv, control);
+                }
+                control.CommitTransaction();
             }
             catch (Exception)
             {
-
+                control.RollBackTransaction();
+                throw;
             }
 
             return rowId;
@@ -120,8 +127,20 @@ namespace InsuranceBE
         {
             SQLServerControl control = new SQLServerControl();
             control.ConnectionString = ConnectionString;
-            DataSet ds = control.RunQuery("DELETE CSV_INSURER WHERE INSURER_ID=" + insurerId);
-            return InsertCsvInsurer(userId, appId, ConnectionString, insurerId, dtcsv);
+            // Si la nueva carga falla se conservan los renglones anteriores
+            control.StartTransaction();
+            try
+            {
+                DataSet ds = control.RunQuery("DELETE CSV_INSURER WHERE INSURER_ID=" + insurerId);
+                bool flag = InsertCsvInsurer(userId, appId, ConnectionString, insurerId, dtcsv, control);
+                control.CommitTransaction();
+                return flag;
+            }
+            catch (Exception)
+            {
+                control.RollBackTransaction();
+                throw;
+            }
         }
 
         public bool UpdateViewInsurer(int insurerId, int enableSystem, int userId, int appId, string ConnectionString, string code, string name, string phone, string mail, byte[] logo, byte[] csv, DataTable dtcsv)

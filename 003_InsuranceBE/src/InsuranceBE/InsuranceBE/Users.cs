@@ -88,7 +88,7 @@ namespace InsuranceBE
             CoreBE.SQLServerControl objCore = new CoreBE.SQLServerControl();
             objCore.ConnectionString = ConnectionString;
             DataSet dsQuery = objCore.RunQuery("SELECT [RemoteId],[SystemStatus],[Modified],[InsertById],[LastUpdateById],[InsertAppId],[LastUpdateAppId]," +
-                                                " [CreatedDate],[LastUpdateDate],[EnableSystem],[USER_NAME], [PASSWORD] =dbo.DecryptCL(PASSWORD)  FROM USERS " +
+                                                " [CreatedDate],[LastUpdateDate],[EnableSystem],[USER_NAME], [PASSWORD]  FROM USERS " +
                                                 " WHERE EnableSystem=1 ");
             DataTable dtResult = dsQuery.Tables[0];
             return dtResult;
