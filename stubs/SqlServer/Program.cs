@@ -76,18 +76,27 @@ namespace SqlServerStandIn
                 FROM pg_trigger t JOIN pg_class c ON c.oid = t.tgrelid JOIN pg_namespace n ON n.oid = c.relnamespace
                 WHERE n.nspname = 'dbo' AND NOT t.tgisinternal;
             CREATE VIEW sys.types AS
-                SELECT * FROM (VALUES ('int'::citext, 56, 4, 10, 0), ('bigint', 127, 8, 19, 0), ('smallint', 52, 2, 5, 0), ('bit', 104, 1, 1, 0),
-                    ('real', 59, 4, 24, 0), ('float', 62, 8, 53, 0), ('datetime', 61, 8, 23, 3), ('time', 41, 5, 16, 7), ('date', 40, 3, 10, 0),
-                    ('varbinary', 165, 8000, 0, 0), ('numeric', 108, 17, 38, 38), ('uniqueidentifier', 36, 16, 0, 0), ('nvarchar', 231, 8000, 0, 0))
-                    AS t (name, system_type_id, max_length, precision, scale);
+                SELECT * FROM (VALUES ('int'::citext, 56, 56, 4, 10, 0), ('bigint', 127, 127, 8, 19, 0), ('smallint', 52, 52, 2, 5, 0), ('bit', 104, 104, 1, 1, 0),
+                    ('real', 59, 59, 4, 24, 0), ('float', 62, 62, 8, 53, 0), ('datetime', 61, 61, 8, 23, 3), ('time', 41, 41, 5, 16, 7), ('date', 40, 40, 3, 10, 0),
+                    ('varbinary', 165, 165, 8000, 0, 0), ('numeric', 108, 108, 17, 38, 38), ('uniqueidentifier', 36, 36, 16, 0, 0), ('nvarchar', 231, 231, 8000, 0, 0),
+                    ('sysname', 231, 256, 256, 0, 0))
+                    AS t (name, system_type_id, user_type_id, max_length, precision, scale);
+            -- A column's own length (bytes; -1 for MAX), precision and scale, else its type's
             CREATE VIEW sys.columns AS
-                SELECT a.attrelid::int AS object_id, a.attname::citext AS name, a.attnum::int AS column_id, NOT a.attnotnull AS is_nullable,
+                SELECT c.object_id, c.name, c.column_id, c.is_nullable, c.system_type_id, c.system_type_id AS user_type_id,
+                       CASE WHEN c.system_type_id = 231 AND c.typmod > 4 THEN (c.typmod - 4) * 2 WHEN c.system_type_id IN (231, 165) THEN -1
+                           ELSE t.max_length END AS max_length,
+                       CASE WHEN c.system_type_id = 108 AND c.typmod > 4 THEN (c.typmod - 4) >> 16 ELSE t.precision END AS precision,
+                       CASE WHEN c.system_type_id = 108 AND c.typmod > 4 THEN (c.typmod - 4) & 65535 ELSE t.scale END AS scale
+                FROM (SELECT a.attrelid::int AS object_id, a.attname::citext AS name, a.attnum::int AS column_id, NOT a.attnotnull AS is_nullable,
                        CASE a.atttypid WHEN 'integer'::regtype THEN 56 WHEN 'bigint'::regtype THEN 127 WHEN 'smallint'::regtype THEN 52
                            WHEN 'boolean'::regtype THEN 104 WHEN 'real'::regtype THEN 59 WHEN 'double precision'::regtype THEN 62
                            WHEN 'timestamp'::regtype THEN 61 WHEN 'time'::regtype THEN 41 WHEN 'date'::regtype THEN 40
-                           WHEN 'bytea'::regtype THEN 165 WHEN 'numeric'::regtype THEN 108 WHEN 'uuid'::regtype THEN 36 ELSE 231 END AS system_type_id
+                           WHEN 'bytea'::regtype THEN 165 WHEN 'numeric'::regtype THEN 108 WHEN 'uuid'::regtype THEN 36 ELSE 231 END AS system_type_id,
+                       a.atttypmod AS typmod
                 FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace n ON n.oid = c.relnamespace
-                WHERE n.nspname = 'dbo' AND c.relkind IN ('r', 'v') AND a.attnum > 0 AND NOT a.attisdropped;
+                WHERE n.nspname = 'dbo' AND c.relkind IN ('r', 'v') AND a.attnum > 0 AND NOT a.attisdropped) c
+                JOIN sys.types t ON t.user_type_id = c.system_type_id;
             CREATE VIEW sys.server_principals AS
                 SELECT rolname::citext AS name, oid::int AS principal_id, (CASE WHEN rolcanlogin THEN 'S' ELSE 'R' END)::citext AS type,
                        (CASE WHEN rolcanlogin THEN 'SQL_LOGIN' ELSE 'SERVER_ROLE' END)::citext AS type_desc

@@ -65,16 +65,27 @@ namespace Insurance.Tests
             Assert.Equal(21, result.Tables[0].Rows[0]["numero"]);
             Assert.Equal("n=21", parameters[1].Valor);
             Assert.Equal("42", parameters[2].Valor);
+            // Each call gives its connection back: with a pool of two connections, six calls in a row each get one
+            var pooled = Connection + ";Max Pool Size=2;Connect Timeout=5";
+            for (var i = 0; i < 3; i++)
+            {
+                Assert.Equal(21, manager.RunStoreProcedureDs(name, pooled).Tables[0].Rows[0]["numero"]);
+                Assert.Equal(21, manager.RunStoreProcedureInsert(name, pooled, 2, 1).Tables[0].Rows[0]["numero"]);
+            }
         }
 
         [Fact]
         public void CatalogListsATableThatWasCreatedWithItsFieldsAndKeys()
         {
             var table = NewTable();
-            control.AddColumnsInTable("ALTER TABLE " + table + " ADD EDAD INT NULL, ALTA DATETIME NULL");
+            control.AddColumnsInTable("ALTER TABLE " + table + " ADD EDAD INT NULL, ALTA DATETIME NULL, PRIMA DECIMAL(10,2) NULL");
 
             Assert.Contains(table, Column(control.ListTables(), "TABLE_NAME"));
-            Assert.Equal(new[] { "ALTA", "EDAD", "INSURER_ID", "NOMBRE", "ROWID" }, Column(control.ListFields(table), "COLUMN NAME").OrderBy(x => x));
+            var fields = control.ListFields(table);
+            Assert.Equal(new[] { "ALTA", "EDAD", "INSURER_ID", "NOMBRE", "PRIMA", "ROWID" }, Column(fields, "COLUMN NAME").OrderBy(x => x));
+            // Each column once, with its own size (NVARCHAR(50): 100 bytes), precision and scale
+            Assert.Equal(100, Convert.ToInt32(fields.Tables[0].Rows.Cast<DataRow>().Single(r => r["COLUMN NAME"].ToString() == "nombre")["SIZE"]));
+            Assert.Equal("10/2", fields.Tables[0].Rows.Cast<DataRow>().Single(r => r["COLUMN NAME"].ToString() == "prima")["PRECISION/SCALE"]);
             Assert.Contains(table, control.ListPrimaryKeys().Tables[0].Rows.Cast<DataRow>().Where(r => r["Column_Name"].ToString() == "rowid").Select(r => r["TABLE_NAME"].ToString().ToUpperInvariant()));
             Assert.Contains(table + "|INSURER", control.ListForeignKeys().Tables[0].Rows.Cast<DataRow>().Select(r => (r["FK_Table"] + "|" + r["PK_Table"]).ToUpperInvariant()));
             Assert.True(control.IsTable(table));

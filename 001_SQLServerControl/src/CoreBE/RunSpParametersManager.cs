@@ -108,6 +108,10 @@ namespace CoreBE
             {
                 throw ex;
             }
+            finally
+            {
+                CCSQL.Disconnect();
+            }
         }
 
         public DataSet RunStoreProcedureInsert(string StoreProcedureName, String ConStr, int userId, int appId)
@@ -153,6 +157,10 @@ namespace CoreBE
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                CCSQL.Disconnect();
             }
         }
     }
