@@ -96,11 +96,11 @@ namespace Insurance.Bl.Certificados
                 // El asociado del usuario en sesion (USERS.USER_NAME = ASSOCIATE.MAIL), si lo tiene
                 var dsAs = broker.GetAssociate(session.GetIdUserSession());
                 if (dsAs.Tables["ASSOCIATE"].Rows.Count > 0)
-                    list.Add(new Associate {
-                        idAssociate = int.Parse(dsAs.Tables["ASSOCIATE"].Rows[0]["RowId"].ToString()),
-                        NameAssociate = session.GetNameUserInSession(),
-                    })
-                    ;
+                list.Add(new Associate {
+                    idAssociate = int.Parse(dsAs.Tables["ASSOCIATE"].Rows[0]["RowId"].ToString()),
+                    NameAssociate = session.GetNameUserInSession(),
+                })
+                ;
             }
 
             result.Associate = list;
