@@ -68,10 +68,7 @@ namespace CoreBE
         {
             SQLServerControl CCSQL = new SQLServerControl();
             CCSQL.ConnectionString = ConStr;
-            DataTable odtTable = new DataTable();
-            DataSet odtTtSet = new DataSet();
-
-            odtTable = new DataTable();
+            DataSet odtDataSet = new DataSet();
             try
             {
                 CCSQL.Connect();
@@ -92,9 +89,8 @@ namespace CoreBE
                         oParam.Value = _Parametros[i].Valor;
                     }
                     da.SelectCommand.Parameters.Add(oParam);
-                    oParam = null;
                 }
-                da.Fill(odtTtSet, "Result");
+                da.Fill(odtDataSet, "Result");
                 for (int i = 0; i < _Parametros.Count; i++)
                 {
                     if (_Parametros[i].TipoParametro == ParameterDirection.Output || _Parametros[i].TipoParametro == ParameterDirection.InputOutput)
@@ -102,7 +98,7 @@ namespace CoreBE
                         _Parametros[i].Valor = Convert.ToString(da.SelectCommand.Parameters[_Parametros[i].Nombre].Value);
                     }
                 }
-                return odtTtSet;
+                return odtDataSet;
             }
             catch (Exception ex)
             {
@@ -118,10 +114,7 @@ namespace CoreBE
         {
             SQLServerControl CCSQL = new SQLServerControl();
             CCSQL.ConnectionString = ConStr;
-            DataTable odtTable = new DataTable();
-            DataSet odtTtSet = new DataSet();
-
-            odtTable = new DataTable();
+            DataSet odtDataSet = new DataSet();
             try
             {
                 CCSQL.Connect();
@@ -142,9 +135,8 @@ namespace CoreBE
                         oParam.Value = _Parametros[i].Valor;
                     }
                     da.SelectCommand.Parameters.Add(oParam);
-                    oParam = null;
                 }
-                da.Fill(odtTtSet, "Result");
+                da.Fill(odtDataSet, "Result");
                 for (int i = 0; i < _Parametros.Count; i++)
                 {
                     if (_Parametros[i].TipoParametro == ParameterDirection.Output || _Parametros[i].TipoParametro == ParameterDirection.InputOutput)
@@ -152,7 +144,7 @@ namespace CoreBE
                         _Parametros[i].Valor = Convert.ToString(da.SelectCommand.Parameters[_Parametros[i].Nombre].Value);
                     }
                 }
-                return odtTtSet;
+                return odtDataSet;
             }
             catch (Exception ex)
             {
