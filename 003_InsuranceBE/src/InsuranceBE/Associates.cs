@@ -16,9 +16,7 @@ namespace InsuranceBE
             SQLServerControl DataBase = new SQLServerControl();
             DataBase.ConnectionString = ConnectionString;
             DataSet data = DataBase.RunQuery("SELECT * FROM ASSOCIATE WHERE EnableSystem=1");
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -29,9 +27,7 @@ namespace InsuranceBE
             DataBase.ConnectionString = ConnectionString;
 
             DataSet data = DataBase.RunQuery("SELECT INSURER_ID FROM ASSOCIATE_INSURER WHERE ASSOCIATE_ID=" + idAsociado);
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
             table.TableName = "ASSOCIATE_INSURER";
 
             return table;
@@ -45,9 +41,7 @@ namespace InsuranceBE
 
             DataSet data = DataBase.RunQuery("SELECT I.* FROM INSURER I JOIN ASSOCIATE_INSURER A ON A.INSURER_ID = I.RowId "
                                             + "WHERE A.EnableSystem=1 and A.ASSOCIATE_ID=" + associateId);
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -86,9 +80,9 @@ namespace InsuranceBE
 
             DataTable user = users.QueryUserById(ConnectionString, userAssociateId);
 
-            string coreo = user.Rows[0]["USER_NAME"].ToString();
+            string correo = user.Rows[0]["USER_NAME"].ToString();
 
-            return coreo;
+            return correo;
         
         }
 
@@ -109,9 +103,6 @@ namespace InsuranceBE
                 if (asociate_table.Rows.Count > 0) associateId = (int)asociate_table.Rows[0]["RowId"];
 
                 //Obteniendo Insurers asociadas
-                SQLServerControl DataBase = new SQLServerControl();
-                DataBase.ConnectionString = ConnectionString;
-
                 insur_asociate_table = QueryAssociateInsurer(ConnectionString, associateId);
                 //Agregamos una tabla al dataset llamada AsociateInsurewr el cual contara con todas las Insurers a las que pertenece el Associate seleccionado
                 insur_asociate_table.TableName = "ASSOCIATE_INSURER";            
@@ -177,9 +168,6 @@ namespace InsuranceBE
                                                 string TURN, string COMMISSION, string ROT, string ROT_ROBO, string TODO_RIEZGO,
                                                 string PORCENTAJE, byte[] LOGO, int[] insurerId)
         {
-            SQLServerControl DataBase = new SQLServerControl();
-            DataBase.ConnectionString = ConnectionString;
-
             int associateId = InsertAssociate(userId, appId, ConnectionString, FULL_NAME, FIRST_NAME, MIDDLE_NAME, OTHER_NAMES, LAST_NAME, MOTHER_LAST_NAME,
                                                RFC, MAIL, CEL, TEL, OTHER_MAIL, NEXTEL, ADDRESS, COUNTRY, CP, STATE, CITY, COLONY, STREET, OUT_NUMBER,
                                                IN_NUMBER, COMPANY, RESPONSABLE, TEL_COMPANY, LADA_COMPANY, EXTENSION_COMPANY, WEB_PAGE, TURN, COMMISSION, ROT, ROT_ROBO,TODO_RIEZGO, PORCENTAJE, LOGO );

@@ -16,9 +16,7 @@ namespace InsuranceBE
             SQLServerControl DataBase = new SQLServerControl();
             DataBase.ConnectionString = ConnectionString;
             DataSet data = DataBase.RunQuery("SELECT * FROM CERTIFICATE WHERE EnableSystem=1");
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -28,9 +26,7 @@ namespace InsuranceBE
             SQLServerControl DataBase = new SQLServerControl();
             DataBase.ConnectionString = ConnectionString;
             DataSet data = DataBase.RunQuery("SELECT * FROM CERTIFICATE WHERE EnableSystem=1 and RowId=" + idCertificate);
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -48,9 +44,7 @@ namespace InsuranceBE
             DataSet data = DataBase.RunQuery("SELECT C.*, CL.OTHERS_NAMES AS NAME_CLIENT, A.OTHER_NAMES AS NAME_ASSOCIATE, I.NAME AS NAME_INSURANCE " +
                                             "FROM CERTIFICATE C JOIN CLIENT CL ON CL.RowId=C.CLIENT_ID JOIN ASSOCIATE A ON A.RowId=C.ASSOCIATE_ID JOIN INSURER I ON I.RowId = C.INSURER_ID " +
                                             "WHERE C.EnableSystem=1 AND C.CLIENT_ID=" + clientId);
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -63,9 +57,7 @@ namespace InsuranceBE
             DataBase.RunQuery("UPDATE CERTIFICATE SET STATUS=" + status + ", LastUpdateDate='"+ DateTime.Now.ToShortDateString() +"' WHERE RowId =" + idCertificate);
 
             DataSet data = DataBase.RunQuery("SELECT * FROM CERTIFICATE WHERE RowId =" + idCertificate);
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }
@@ -80,9 +72,7 @@ namespace InsuranceBE
                                                                      "JOIN ASSOCIATE A ON A.RowId = C.ASSOCIATE_ID JOIN INSURER I ON I.RowId = C.INSURER_ID " +
                                                                      "WHERE C.EnableSystem=1 and C.RowId=" + CERTIFICATE_ID); //Debe traer toda la info para pintar el certificado
 
-            DataTable table = new DataTable();
-
-            table = data.Tables[0];
+            DataTable table = data.Tables[0];
 
             return table;
         }

@@ -81,47 +81,41 @@ namespace InsuranceBE
             return dt;
         }
 
-        public int InsertViewClient(int userId, int appId, string ConnectionString, int ASSOCIATE_ID, string FULL_NAME, string NAME, string OTHERS_NAMES, string FIRST_LAST_NAME, string SECOND_LAST_NAME, string RFC, string ADDRESS, string POSTAL_CODE, string COUNTRY, string STATE, string COLONY, string NUMBER_OUTDOOR, string NUMBER_INTERIOR, string EMAIL, string SECOND_EMAIL, string PHONE_OFFICE, string EXTENT, string WEB_SITE, string ROT, string ROT_ROBO, string TODO_RIEZGO, string PORCENTAJE, string STREET, int[] associteId)
+        public int InsertViewClient(int userId, int appId, string ConnectionString, int ASSOCIATE_ID, string FULL_NAME, string NAME, string OTHERS_NAMES, string FIRST_LAST_NAME, string SECOND_LAST_NAME, string RFC, string ADDRESS, string POSTAL_CODE, string COUNTRY, string STATE, string COLONY, string NUMBER_OUTDOOR, string NUMBER_INTERIOR, string EMAIL, string SECOND_EMAIL, string PHONE_OFFICE, string EXTENT, string WEB_SITE, string ROT, string ROT_ROBO, string TODO_RIEZGO, string PORCENTAJE, string STREET, int[] insurerId)
         {
-            SQLServerControl control = new SQLServerControl();
-            control.ConnectionString = ConnectionString;
-
             int rowId = InsertClient(userId, appId, ConnectionString, ASSOCIATE_ID, FULL_NAME, NAME, OTHERS_NAMES, FIRST_LAST_NAME, SECOND_LAST_NAME, RFC, ADDRESS, POSTAL_CODE, COUNTRY, STATE, COLONY, NUMBER_OUTDOOR, NUMBER_INTERIOR, EMAIL, SECOND_EMAIL, PHONE_OFFICE, EXTENT, WEB_SITE, ROT, ROT_ROBO, TODO_RIEZGO, PORCENTAJE, STREET);
-            int[] ids = InsertClientAssociate(userId, appId, ConnectionString, rowId, associteId);
+            InsertClientAssociate(userId, appId, ConnectionString, rowId, insurerId);
 
             return rowId;
         }
 
-        public int UpdateViewClient(int rowId, int enableSystem, int userId, int appId, string ConnectionString, int ASSOCIATE_ID, string FULL_NAME, string NAME, string OTHERS_NAMES, string FIRST_LAST_NAME, string SECOND_LAST_NAME, string RFC, string ADDRESS, string POSTAL_CODE, string COUNTRY, string STATE, string COLONY, string NUMBER_OUTDOOR, string NUMBER_INTERIOR, string EMAIL, string SECOND_EMAIL, string PHONE_OFFICE, string EXTENT, string WEB_SITE, string ROT, string ROT_ROBO, string TODO_RIEZGO, string PORCENTAJE, string STREET, int[] associteId)
+        public int UpdateViewClient(int rowId, int enableSystem, int userId, int appId, string ConnectionString, int ASSOCIATE_ID, string FULL_NAME, string NAME, string OTHERS_NAMES, string FIRST_LAST_NAME, string SECOND_LAST_NAME, string RFC, string ADDRESS, string POSTAL_CODE, string COUNTRY, string STATE, string COLONY, string NUMBER_OUTDOOR, string NUMBER_INTERIOR, string EMAIL, string SECOND_EMAIL, string PHONE_OFFICE, string EXTENT, string WEB_SITE, string ROT, string ROT_ROBO, string TODO_RIEZGO, string PORCENTAJE, string STREET, int[] insurerId)
         {
-            SQLServerControl control = new SQLServerControl();
-            control.ConnectionString = ConnectionString;
-
             bool flag = UpdateClient(rowId, enableSystem, userId, appId, ConnectionString, ASSOCIATE_ID, FULL_NAME, NAME, OTHERS_NAMES, FIRST_LAST_NAME, SECOND_LAST_NAME, RFC, ADDRESS, POSTAL_CODE, COUNTRY, STATE, COLONY, NUMBER_OUTDOOR, NUMBER_INTERIOR, EMAIL, SECOND_EMAIL, PHONE_OFFICE, EXTENT, WEB_SITE, ROT, ROT_ROBO, TODO_RIEZGO, PORCENTAJE, STREET);
-            int[] ids = UpdateClientAssociate(userId, appId, ConnectionString, rowId, associteId);
+            UpdateClientAssociate(userId, appId, ConnectionString, rowId, insurerId);
 
             return rowId;
         }
 
 
 
-        public int[] UpdateClientAssociate(int userId, int appId, string ConnectionString, int rowId, int[] associteId)
+        public int[] UpdateClientAssociate(int userId, int appId, string ConnectionString, int rowId, int[] insurerId)
         {
             SQLServerControl control = new SQLServerControl();
             control.ConnectionString = ConnectionString;
-            DataSet ds = control.RunQuery("DELETE CLIENT_INSURER WHERE CLIENT_ID=" + rowId);
-            return InsertClientAssociate(userId, appId, ConnectionString, rowId, associteId);
+            control.RunQuery("DELETE CLIENT_INSURER WHERE CLIENT_ID=" + rowId);
+            return InsertClientAssociate(userId, appId, ConnectionString, rowId, insurerId);
         }
 
-        public int[] InsertClientAssociate(int userId, int appId, string ConnectionString, int rowId, int[] associteId)
+        public int[] InsertClientAssociate(int userId, int appId, string ConnectionString, int rowId, int[] insurerId)
         {
             SQLServerControl control = new SQLServerControl();
             control.ConnectionString = ConnectionString;
             string[] columns = new string[] { "CLIENT_ID", "INSURER_ID" };
-            int[] ids = new int[associteId.Length];
-            for (int i = 0; i < associteId.Length; i++)
+            int[] ids = new int[insurerId.Length];
+            for (int i = 0; i < insurerId.Length; i++)
             {
-                object[] data = new object[] { rowId, associteId[i] };
+                object[] data = new object[] { rowId, insurerId[i] };
                 ids[i] = control.InsertInTable(userId, appId, "CLIENT_INSURER", columns, data);
             }
             return ids;

@@ -65,12 +65,11 @@ namespace InsuranceBE
             try
             {
                 object[] data = new object[9];
-                int newId = 0;
                 for (int i = 0; i < dtcsv.Rows.Count; i++)
                 {
                     data[0] = insurerId; data[1] = dtcsv.Rows[i][0]; data[2] = dtcsv.Rows[i][1]; data[3] = dtcsv.Rows[i][2]; data[4] = dtcsv.Rows[i][3];
                     data[5] = dtcsv.Rows[i][4]; data[6] = dtcsv.Rows[i][5]; data[7] = dtcsv.Rows[i][6]; data[8] = dtcsv.Rows[i][7];
-                    newId = control.InsertInTable(userId, appId, "CSV_INSURER", columns, data);
+                    control.InsertInTable(userId, appId, "CSV_INSURER", columns, data);
                 }
             }
             catch (Exception)
@@ -98,7 +97,7 @@ namespace InsuranceBE
             {
                 if (dtcsv != null)
                 {
-                    bool flag = InsertCsvInsurer(userId, appId, ConnectionString, rowId, dtcsv, control);
+                    InsertCsvInsurer(userId, appId, ConnectionString, rowId, dtcsv, control);
                 }
                 control.CommitTransaction();
             }
@@ -131,7 +130,7 @@ namespace InsuranceBE
             control.StartTransaction();
             try
             {
-                DataSet ds = control.RunQuery("DELETE CSV_INSURER WHERE INSURER_ID=" + insurerId);
+                control.RunQuery("DELETE CSV_INSURER WHERE INSURER_ID=" + insurerId);
                 bool flag = InsertCsvInsurer(userId, appId, ConnectionString, insurerId, dtcsv, control);
                 control.CommitTransaction();
                 return flag;

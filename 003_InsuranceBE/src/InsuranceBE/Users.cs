@@ -16,7 +16,7 @@ namespace InsuranceBE
                 if(insertAppid!=0)
                 {
                     int insertUserId=InsertUser(userId, appId, connectionString, newUserName, newUserPassword);
-                    int userRolAppId=InsertUserRolApp(userId, appId, connectionString, insertUserId, rolId, insertAppid);                    
+                    InsertUserRolApp(userId, appId, connectionString, insertUserId, rolId, insertAppid);                    
                     return insertUserId;
                 }
             }
