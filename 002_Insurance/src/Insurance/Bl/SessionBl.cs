@@ -13,12 +13,12 @@ namespace Insurance.Bl
         public LoginViewModel AccesUser(LoginViewModel model)
         {
             var sessionModel = new LoginViewModel();
-            var bllo = new UserDal();
-            int idUser = bllo.GetUser(model.nickNameOrEmail, model.accessKey);
+            var userDal = new UserDal();
+            int idUser = userDal.GetUser(model.nickNameOrEmail, model.accessKey);
 
             // Consultamos si tiene rol de aministrador
-            int idRol = bllo.GetRolByIdUser(idUser);
-            string rolName = bllo.GetRolNameByIdUser(idRol);
+            int idRol = userDal.GetRolByIdUser(idUser);
+            string rolName = userDal.GetRolNameByIdUser(idRol);
 
             sessionModel.idUser = idUser;
             sessionModel.ROL_NAME = rolName;
@@ -31,8 +31,8 @@ namespace Insurance.Bl
         public LoginViewModel ChangePasswordUser(LoginViewModelNewUser model)
         {
             var sessionModel = new LoginViewModel();
-            var bllo = new UserDal();
-            var dt = bllo.GetInfoUserById(int.Parse(model.idUser));
+            var userDal = new UserDal();
+            var dt = userDal.GetInfoUserById(int.Parse(model.idUser));
 
             sessionModel.nickNameOrEmail = dt.Rows[0]["USER_NAME"].ToString();
             sessionModel.accessKey = dt.Rows[0]["PASSWORD"].ToString();
@@ -40,8 +40,8 @@ namespace Insurance.Bl
             int idUser = int.Parse(dt.Rows[0]["RowId"].ToString());
 
             // Consultamos si tiene rol de aministrador
-            int idRol = bllo.GetRolByIdUser(idUser);
-            string rolName = bllo.GetRolNameByIdUser(idRol);
+            int idRol = userDal.GetRolByIdUser(idUser);
+            string rolName = userDal.GetRolNameByIdUser(idRol);
 
 
             int enabledSystem = int.Parse(dt.Rows[0]["EnableSystem"].ToString());
@@ -51,7 +51,7 @@ namespace Insurance.Bl
             sessionModel.ROL_NAME = rolName;
 
             // Actualizamos Acceso de nuevo usuario a la aplicacion
-            var update = bllo.UpateUser(sessionModel, enabledSystem, insertAppIdEnabled, model.accessKeyConfirm);
+            userDal.UpdateUser(sessionModel, enabledSystem, insertAppIdEnabled, model.accessKeyConfirm);
 
             return sessionModel;
 
@@ -78,15 +78,15 @@ namespace Insurance.Bl
             return model.nickNameOrEmail;
         }
 
-        public MailDataModel GetfoUserByMail(string mail)
+        public MailDataModel GetInfoUserByMail(string mail)
         {
             MailDataModel model = new MailDataModel();
-            var me = new UserDal();
-            DataTable aul = me.GerInfoUserByMail(mail);
-            model.firstName = aul.Rows[0]["USER_NAME"].ToString();
+            var userDal = new UserDal();
+            DataTable dtUser = userDal.GetInfoUserByMail(mail);
+            model.firstName = dtUser.Rows[0]["USER_NAME"].ToString();
             model.lastName = "";
-            model.email = aul.Rows[0]["USER_NAME"].ToString();
-            model.id = Int32.Parse(aul.Rows[0]["RowId"].ToString());
+            model.email = dtUser.Rows[0]["USER_NAME"].ToString();
+            model.id = Int32.Parse(dtUser.Rows[0]["RowId"].ToString());
             return model;
         }
     }

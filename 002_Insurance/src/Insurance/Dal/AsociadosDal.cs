@@ -10,39 +10,36 @@ namespace Insurance.Dal
     public class AsociadosDal
     {
         private string _Conection = string.Empty;
-        private System.Data.DataTable _DataResult = new System.Data.DataTable();
 
         public AsociadosDal()
         {
-            _DataResult = new System.Data.DataTable();
-
             if (string.IsNullOrEmpty(_Conection))
             {
-                _Conection = ConsultasSQL("ConnectionAsociados");
+                _Conection = GetConnectionString("ConnectionAsociados");
             }
         }
 
         public DataTable GetAsociateInsurance(string connString, int idAsociado)
         {
-            Associates protocol = new InsuranceBE.Associates();
-            return protocol.QueryViewAssociateInsuranceId(connString, idAsociado);
+            Associates associates = new InsuranceBE.Associates();
+            return associates.QueryViewAssociateInsuranceId(connString, idAsociado);
         }
 
         public DataTable GetAsociados(string connString)
         {
-            Associates protocol = new InsuranceBE.Associates();
-            return protocol.QueryAssociate(connString);
+            Associates associates = new InsuranceBE.Associates();
+            return associates.QueryAssociate(connString);
         }
         public DataTable GetAsociadosById(string connString, int idAsociado)
         {
-            Associates protocol = new InsuranceBE.Associates();
-            var dataSet = protocol.QueryViewAssociateInsurer(connString, idAsociado);
+            Associates associates = new InsuranceBE.Associates();
+            var dataSet = associates.QueryViewAssociateInsurer(connString, idAsociado);
             return dataSet.Tables["ASSOCIATE"];
         }
         public int PostAsociados(AsociadosModel model, int[] insurerId, int idUser)
         {
-            Associates protocol = new InsuranceBE.Associates();
-            return protocol.InsertViewAssociate(
+            Associates associates = new InsuranceBE.Associates();
+            return associates.InsertViewAssociate(
                 idUser,
                 1,
                 _Conection,
@@ -85,8 +82,8 @@ namespace Insurance.Dal
 
         public bool PutAsociados(AsociadosModel model, int idUser)
         {
-            Associates protocol = new InsuranceBE.Associates();
-            return protocol.UpdateViewAssociate(model.id, 1,
+            Associates associates = new InsuranceBE.Associates();
+            return associates.UpdateViewAssociate(model.id, 1,
                 idUser,
                 1,
                 _Conection,
@@ -127,7 +124,7 @@ namespace Insurance.Dal
                 model.lstInsurance);
         }
 
-        public string ConsultasSQL(string pNombreConexión)
+        public string GetConnectionString(string pNombreConexión)
         {
             string cadenaConexion = string.Empty;
             System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");

@@ -20,23 +20,23 @@ namespace Insurance.Dal
             _DataResult = new System.Data.DataTable();
             if (string.IsNullOrEmpty(_Conection))
             {
-                _Conection = ConsultasSQL("ConnectionAsociados");
+                _Conection = GetConnectionString("ConnectionAsociados");
             }
         }
 
-        public int InserPdf(int idUser, int idCertificate)
+        public int InsertPdf(int idUser, int idCertificate)
         {
-            PdfCertificates protocol = new InsuranceBE.PdfCertificates();
-            return protocol.InsertViewPdfCertificate(idUser, 1, _Conection, idCertificate);
+            PdfCertificates pdfCertificates = new InsuranceBE.PdfCertificates();
+            return pdfCertificates.InsertViewPdfCertificate(idUser, 1, _Conection, idCertificate);
         }
 
         public bool UpdateCertificate(int idCertificate, int status)
         {
             _DataResult = new System.Data.DataTable();
-            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            InsuranceBE.Certificates certificates = new InsuranceBE.Certificates();
             try
             {
-                _DataResult = protocol.QueryCertificateStatus(idCertificate, _Conection, status);
+                _DataResult = certificates.QueryCertificateStatus(idCertificate, _Conection, status);
             }
             catch (Exception)
             {
@@ -49,37 +49,37 @@ namespace Insurance.Dal
 
         public DataTable GetAssociateByAdmin()
         {
-            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
-            _DataResult = protocol.QueryAssociate(_Conection);
+            InsuranceBE.Associates associates = new InsuranceBE.Associates();
+            _DataResult = associates.QueryAssociate(_Conection);
             return _DataResult;
         }
 
         public DataTable GetAssociateByAdminRol()
         {
-            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
-            return protocol.QueryAssociate(_Conection);
+            InsuranceBE.Associates associates = new InsuranceBE.Associates();
+            return associates.QueryAssociate(_Conection);
         }
 
         public DataTable GetClientsByAssociate(int associateId)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            _DataResult = protocol.QueryClient(_Conection, associateId);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            _DataResult = clients.QueryClient(_Conection, associateId);
             return _DataResult;
         }
         public DataTable GetClientInsurer(int clientId)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            _DataResult = protocol.QueryClientInsurer(_Conection, clientId);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            _DataResult = clients.QueryClientInsurer(_Conection, clientId);
             return _DataResult;
         }
 
         public DataTable GetCertificados(int clientId)
         {
             _DataResult = new System.Data.DataTable();
-            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            InsuranceBE.Certificates certificates = new InsuranceBE.Certificates();
             try
             {
-                _DataResult = protocol.QueryCertificates(_Conection, clientId);
+                _DataResult = certificates.QueryCertificates(_Conection, clientId);
             }
             catch (Exception)
             {
@@ -89,26 +89,26 @@ namespace Insurance.Dal
 
         public DataTable GetCertificadosById(int idCertificate)
         {
-            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
-            return protocol.QueryCertificatesById(_Conection, idCertificate);
+            InsuranceBE.Certificates certificates = new InsuranceBE.Certificates();
+            return certificates.QueryCertificatesById(_Conection, idCertificate);
         }
 
         public DataSet GetAssociate(int idUser)
         {
-            InsuranceBE.Associates protocol = new InsuranceBE.Associates();
-            return protocol.QueryViewAssociateInsurerByuserAssociateId(_Conection, idUser);
+            InsuranceBE.Associates associates = new InsuranceBE.Associates();
+            return associates.QueryViewAssociateInsurerByuserAssociateId(_Conection, idUser);
         }
 
         public DataTable Getclient(int associateId)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.QueryViewClientsByuserAssociateId(_Conection, associateId);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.QueryViewClientsByuserAssociateId(_Conection, associateId);
         }
 
 
 
 
-        public string ConsultasSQL(string pNombreConexión)
+        public string GetConnectionString(string pNombreConexión)
         {
             string cadenaConexion = string.Empty;
             System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");
@@ -122,10 +122,10 @@ namespace Insurance.Dal
 
         public int PostCertificate(CertificateModel model, int idUser)
         {
-            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
+            InsuranceBE.Certificates certificates = new InsuranceBE.Certificates();
             
 
-            return protocol.InsertCertificate(
+            return certificates.InsertCertificate(
                 idUser,
                 1,
                 _Conection,
@@ -196,8 +196,8 @@ namespace Insurance.Dal
 
         public bool PutCertificate(CertificateModel model, int idUser)
         {
-            InsuranceBE.Certificates protocol = new InsuranceBE.Certificates();
-            return protocol.UpdateCertificate(
+            InsuranceBE.Certificates certificates = new InsuranceBE.Certificates();
+            return certificates.UpdateCertificate(
                 model.idCertificate,
                 1,
                 idUser,
@@ -268,8 +268,8 @@ namespace Insurance.Dal
 
         public DataTable PreViewpdf(int idCertificate)
         {
-            InsuranceBE.PdfCertificates protocol = new InsuranceBE.PdfCertificates();
-            return protocol.QueryPdfCertificate(_Conection, idCertificate);
+            InsuranceBE.PdfCertificates pdfCertificates = new InsuranceBE.PdfCertificates();
+            return pdfCertificates.QueryPdfCertificate(_Conection, idCertificate);
         }
     }
 }

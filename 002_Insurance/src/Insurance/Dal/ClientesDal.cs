@@ -12,22 +12,19 @@ namespace Insurance.Dal
     public class ClientesDal
     {
         private string _Conection = string.Empty;
-        private System.Data.DataTable _DataResult = new System.Data.DataTable();
 
         public ClientesDal()
         {
-            _DataResult = new System.Data.DataTable();
-
             if (string.IsNullOrEmpty(_Conection))
             {
-                _Conection = ConsultasSQL("ConnectionAsociados");
+                _Conection = GetConnectionString("ConnectionAsociados");
             }
         }
 
         public int PostClientes(ClientModel model, int idUser,int [] insurerId)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.InsertViewClient(
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.InsertViewClient(
                 idUser,
                 1,
                 _Conection,
@@ -60,8 +57,8 @@ namespace Insurance.Dal
 
         public int PutClientes(ClientModel model, int idUser, int[] insurerId)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.UpdateViewClient(
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.UpdateViewClient(
                 model.id,
                 1,
                 idUser,
@@ -96,24 +93,24 @@ namespace Insurance.Dal
 
         public DataTable GetClientById(int idAsociado)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.QueryClientId(_Conection, idAsociado);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.QueryClientId(_Conection, idAsociado);
         }
 
         public DataTable GetClientByAsociado(int idAssociate)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.QueryViewClientsByuserAssociateId(_Conection, idAssociate);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.QueryViewClientsByuserAssociateId(_Conection, idAssociate);
            
         }
 
         public DataTable GetClientInsurance(int idClient)
         {
-            InsuranceBE.Clients protocol = new InsuranceBE.Clients();
-            return protocol.QueryViewClientInsuranceId(_Conection, idClient);
+            InsuranceBE.Clients clients = new InsuranceBE.Clients();
+            return clients.QueryViewClientInsuranceId(_Conection, idClient);
         }
 
-        public string ConsultasSQL(string pNombreConexión)
+        public string GetConnectionString(string pNombreConexión)
         {
             string cadenaConexion = string.Empty;
             System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");

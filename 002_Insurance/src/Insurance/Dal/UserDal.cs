@@ -11,15 +11,12 @@ namespace Insurance.Dal
     public class UserDal
     {
         private string _Conection = string.Empty;
-        
-        private System.Data.DataTable _DataResult = new System.Data.DataTable();
 
         public UserDal()
         {
-            _DataResult = new System.Data.DataTable();
             if (string.IsNullOrEmpty(_Conection))
             {
-                _Conection = ConsultasSQL("ConnectionAsociados");
+                _Conection = GetConnectionString("ConnectionAsociados");
             }
         }
 
@@ -30,17 +27,17 @@ namespace Insurance.Dal
         /// <returns></returns>
         public System.Data.DataTable GetInfoUserById(int idUser)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            System.Data.DataTable dataTable = protocol.QueryUserById(_Conection, idUser);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            System.Data.DataTable dataTable = users.QueryUserById(_Conection, idUser);
             return dataTable;
         }
 
-        public DataTable GerInfoUserByMail(string mail)
+        public DataTable GetInfoUserByMail(string mail)
         {
             DataTable dataTable = new DataTable();
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            int getId = protocol.ValidateUserExist(_Conection, mail);
-            dataTable = protocol.QueryUserById(_Conection, getId);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            int getId = users.ValidateUserExist(_Conection, mail);
+            dataTable = users.QueryUserById(_Conection, getId);
             return dataTable;
         }
 
@@ -52,8 +49,8 @@ namespace Insurance.Dal
         /// <returns></returns>
         public int GetUser(string name, string password)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            int userId = protocol.ValidateUserPassword(_Conection, name, password);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            int userId = users.ValidateUserPassword(_Conection, name, password);
             if (userId == 0) throw new ArgumentException("Acceso invalido");
             return userId;
         }
@@ -66,10 +63,10 @@ namespace Insurance.Dal
         /// <param name="InsertAppId">Id de la aplicacion</param>
         /// <param name="newPassword">Nuevo password de acceso al sistema</param>
         /// <returns></returns>
-        public bool UpateUser(LoginViewModel model, int enable, int InsertAppId, string newPassword)
+        public bool UpdateUser(LoginViewModel model, int enable, int InsertAppId, string newPassword)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            return protocol.UpdateUser(model.idUser, enable, model.idUser, InsertAppId, _Conection, model.nickNameOrEmail, newPassword);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            return users.UpdateUser(model.idUser, enable, model.idUser, InsertAppId, _Conection, model.nickNameOrEmail, newPassword);
         }
 
         /// <summary>
@@ -82,8 +79,8 @@ namespace Insurance.Dal
         /// <returns>Id del nuevo usuario</returns>
         public int AddUser(string userName, string password, string rolName, int idUser)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            return protocol.AddNewUser(idUser, 1, _Conection, userName, password, rolName, "Insurance");
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            return users.AddNewUser(idUser, 1, _Conection, userName, password, rolName, "Insurance");
         }
 
         /// <summary>
@@ -93,16 +90,16 @@ namespace Insurance.Dal
         /// <returns></returns>
         public int GetRolByIdUser(int idUser)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            DataTable dataTable = protocol.QueryRolApp(_Conection, idUser);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            DataTable dataTable = users.QueryRolApp(_Conection, idUser);
             string idRol = dataTable.Rows[0]["ROL_ID"].ToString();
             return int.Parse(idRol);
         }
 
         public string GetRolNameByIdUser(int idRol)
         {
-            InsuranceBE.Users protocol = new InsuranceBE.Users();
-            string rolName = protocol.QueryRolNameById(_Conection, idRol);
+            InsuranceBE.Users users = new InsuranceBE.Users();
+            string rolName = users.QueryRolNameById(_Conection, idRol);
             return rolName;
 
         }
@@ -112,7 +109,7 @@ namespace Insurance.Dal
         /// </summary>
         /// <param name="pNombreConexión">Recibe parametro tipo string con el nonmbre de la conexion se que esta usando.</param>
         /// <returns></returns>
-        public string ConsultasSQL(string pNombreConexión)
+        public string GetConnectionString(string pNombreConexión)
         {
             string cadenaConexion = string.Empty;
             System.Configuration.Configuration oConfig = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");

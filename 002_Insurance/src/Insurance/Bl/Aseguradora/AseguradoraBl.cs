@@ -18,45 +18,45 @@ namespace Insurance.Bl.Aseguradora
 
         public List<AseguradoraModel> GetAseguradoraList()
         {
-            var asegudoraList = new List<AseguradoraModel>();
+            var aseguradoraList = new List<AseguradoraModel>();
             var Dal = new AseguradoraDal();
-            var users = Dal.GetAseguradoras();
-            for (var i = 0; i < users.Rows.Count; i++)
+            var insurers = Dal.GetAseguradoras();
+            for (var i = 0; i < insurers.Rows.Count; i++)
             {
-                asegudoraList.Add(new AseguradoraModel
+                aseguradoraList.Add(new AseguradoraModel
                 {
-                    name = users.Rows[i]["NAME"].ToString(),
-                    code = users.Rows[i]["CODE"].ToString(),
-                    email = users.Rows[i]["MAIL"].ToString(),
-                    phone = users.Rows[i]["PHONE"].ToString(),
-                    idInsurer = int.Parse(users.Rows[i]["RowId"].ToString()),
-                    active = users.Rows[i]["EnableSystem"].ToString().Equals("1"),
-                    file1 = users.Rows[i]["LOGO"].GetType().GetProperties().Count() > 0 ? (byte[])users.Rows[i]["LOGO"] : new byte[0],
-                    filecsvByte = users.Rows[i]["CSV"].GetType().GetProperties().Count() > 0 ? (byte[])users.Rows[i]["CSV"] : new byte[0],
+                    name = insurers.Rows[i]["NAME"].ToString(),
+                    code = insurers.Rows[i]["CODE"].ToString(),
+                    email = insurers.Rows[i]["MAIL"].ToString(),
+                    phone = insurers.Rows[i]["PHONE"].ToString(),
+                    idInsurer = int.Parse(insurers.Rows[i]["RowId"].ToString()),
+                    active = insurers.Rows[i]["EnableSystem"].ToString().Equals("1"),
+                    file1 = insurers.Rows[i]["LOGO"] != DBNull.Value ? (byte[])insurers.Rows[i]["LOGO"] : new byte[0],
+                    filecsvByte = insurers.Rows[i]["CSV"] != DBNull.Value ? (byte[])insurers.Rows[i]["CSV"] : new byte[0],
                 });
             }
-            return asegudoraList;
+            return aseguradoraList;
         }
 
         public List<AseguradoraModel> GetAseguradoraByAssociateList(int idAssociate)
         {
-            var asegudoraList = new List<AseguradoraModel>();
+            var aseguradoraList = new List<AseguradoraModel>();
             var Dal = new AseguradoraDal();
-            var users = Dal.GetAseguradorasByAssociate(idAssociate);
-            for (var i = 0; i < users.Rows.Count; i++)
+            var insurers = Dal.GetAseguradorasByAssociate(idAssociate);
+            for (var i = 0; i < insurers.Rows.Count; i++)
             {
-                asegudoraList.Add(new AseguradoraModel
+                aseguradoraList.Add(new AseguradoraModel
                 {
-                    name = users.Rows[i]["NAME"].ToString(),
-                    code = users.Rows[i]["CODE"].ToString(),
-                    email = users.Rows[i]["MAIL"].ToString(),
-                    phone = users.Rows[i]["PHONE"].ToString(),
-                    idInsurer = int.Parse(users.Rows[i]["RowId"].ToString()),
-                    active = users.Rows[i]["EnableSystem"].ToString().Equals("1"),
-                    file1 = users.Rows[i]["LOGO"].GetType().GetProperties().Count() > 0 ? (byte[])users.Rows[i]["LOGO"] : new byte[0],
+                    name = insurers.Rows[i]["NAME"].ToString(),
+                    code = insurers.Rows[i]["CODE"].ToString(),
+                    email = insurers.Rows[i]["MAIL"].ToString(),
+                    phone = insurers.Rows[i]["PHONE"].ToString(),
+                    idInsurer = int.Parse(insurers.Rows[i]["RowId"].ToString()),
+                    active = insurers.Rows[i]["EnableSystem"].ToString().Equals("1"),
+                    file1 = insurers.Rows[i]["LOGO"] != DBNull.Value ? (byte[])insurers.Rows[i]["LOGO"] : new byte[0],
                 });
             }
-            return asegudoraList;
+            return aseguradoraList;
         }
         public static DataTable ObjectToData(object o)
         {
@@ -83,10 +83,8 @@ namespace Insurance.Bl.Aseguradora
             DataTable csvToDataTable = new DataTable();
             if (file != null && file.ContentLength > 0 && !string.IsNullOrEmpty(file.FileName))
             {
-                var fileName = file.FileName;
-                var contentType = file.ContentType;
                 byte[] fileBytes = new byte[file.ContentLength];
-                file.InputStream.Read(fileBytes, 0, Convert.ToInt32(file.ContentLength));
+                file.InputStream.Read(fileBytes, 0, file.ContentLength);
                 file.InputStream.Close();
                 model.file1 = fileBytes;
             }
@@ -109,13 +107,11 @@ namespace Insurance.Bl.Aseguradora
             }
 
             var Dal = new AseguradoraDal();
-            return Dal.PostAseguradoras(idUser, (int)(RolType.Administrator), model);
+            return Dal.PostAseguradoras(idUser, (int)RolType.Administrator, model);
         }
 
         public bool PutAseguradora(AseguradoraModel model,  HttpPostedFileBase filecsv, int idUser)
         {
-            var asegudoraList = new List<AseguradoraModel>();
-            AseguradoraModel aseguradora = new AseguradoraModel();
             DataTable csvToDataTable = new DataTable();
             AseguradoraDal _aseguradoraDal = new AseguradoraDal();
 
@@ -137,7 +133,7 @@ namespace Insurance.Bl.Aseguradora
             } else { model.filecsv = _aseguradoraDal.GetCSVDatatableByIdInsurance(model.idInsurer); }
 
             var Dal = new AseguradoraDal();
-            return Dal.PutAseguradoras(idUser, (int)(RolType.Administrator), model);
+            return Dal.PutAseguradoras(idUser, (int)RolType.Administrator, model);
         }
     }
 }

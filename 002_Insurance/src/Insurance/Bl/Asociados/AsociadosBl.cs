@@ -19,7 +19,7 @@ namespace Insurance.Bl.Asociados
             List<AsociadosModel> list = new List<AsociadosModel>();
             AsociadosDal broker = new AsociadosDal();
             DataTable dt;
-            string cadenaConexion = ConsultasSQL("ConnectionAsociados");
+            string cadenaConexion = GetConnectionString("ConnectionAsociados");
             dt = broker.GetAsociados(cadenaConexion);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -42,7 +42,7 @@ namespace Insurance.Bl.Asociados
             int[] list;
             AsociadosDal broker = new AsociadosDal();
             DataTable dt;
-            string cadenaConexion = ConsultasSQL("ConnectionAsociados");
+            string cadenaConexion = GetConnectionString("ConnectionAsociados");
             dt = broker.GetAsociateInsurance(cadenaConexion,idAsociado);
             list = new int[dt.Rows.Count];
 
@@ -83,11 +83,8 @@ namespace Insurance.Bl.Asociados
             {
                 if (file != null && file.ContentLength > 0 && !string.IsNullOrEmpty(file.FileName))
                 {
-                    string fileName = file.FileName;
-                    string contentType = file.ContentType;
-
                     byte[] tempFileBytes = new byte[file.ContentLength];
-                    file.InputStream.Read(tempFileBytes, 0, Convert.ToInt32(file.ContentLength));
+                    file.InputStream.Read(tempFileBytes, 0, file.ContentLength);
                     model.file = tempFileBytes;
                 }
                 else
@@ -114,11 +111,8 @@ namespace Insurance.Bl.Asociados
             {
                 if (file != null && file.ContentLength > 0 && !string.IsNullOrEmpty(file.FileName))
                 {
-                    string fileName = file.FileName;
-                    string contentType = file.ContentType;
-
                     byte[] tempFileBytes = new byte[file.ContentLength];
-                    file.InputStream.Read(tempFileBytes, 0, Convert.ToInt32(file.ContentLength));
+                    file.InputStream.Read(tempFileBytes, 0, file.ContentLength);
                     model.file = tempFileBytes;
                 }
                 else
@@ -140,7 +134,7 @@ namespace Insurance.Bl.Asociados
             AsociadosModel model = null;
             AsociadosDal broker = new AsociadosDal();
             DataTable dt;
-            string cadenaConexion = ConsultasSQL("ConnectionAsociados");
+            string cadenaConexion = GetConnectionString("ConnectionAsociados");
             dt = broker.GetAsociadosById(cadenaConexion, idAsociado);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -187,7 +181,7 @@ namespace Insurance.Bl.Asociados
             return model;
         }
 
-        public string ConsultasSQL(string pNombreConexión)
+        public string GetConnectionString(string pNombreConexión)
         {
             string valor = string.Empty;
 

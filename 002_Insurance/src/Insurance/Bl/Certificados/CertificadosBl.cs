@@ -64,9 +64,9 @@ namespace Insurance.Bl.Certificados
             return result;
         }
 
-        public int InserPdf(int idUser, int idCertificate)
+        public int InsertPdf(int idUser, int idCertificate)
         {
-            return new CertificadosDal().InserPdf(idUser, idCertificate);
+            return new CertificadosDal().InsertPdf(idUser, idCertificate);
         }
 
         public CertificateModal GetCertificatePrincipal()
@@ -133,14 +133,13 @@ namespace Insurance.Bl.Certificados
         {
             List<Client> list = new List<Client>();
             CertificadosDal broker = new CertificadosDal();
-            SessionBl session = new SessionBl();
-            var dtAs = broker.GetClientsByAssociate(idAssociate);
-            for (int i = 0; i < dtAs.Rows.Count; i++)
+            var dtClients = broker.GetClientsByAssociate(idAssociate);
+            for (int i = 0; i < dtClients.Rows.Count; i++)
             {
                 list.Add(new Client
                 {
-                    idClient = int.Parse(dtAs.Rows[i]["RowId"].ToString()),
-                    NameClient = dtAs.Rows[i]["FULL_NAME"].ToString()
+                    idClient = int.Parse(dtClients.Rows[i]["RowId"].ToString()),
+                    NameClient = dtClients.Rows[i]["FULL_NAME"].ToString()
                 });
             }
             return list;
@@ -228,18 +227,17 @@ namespace Insurance.Bl.Certificados
             return result;
         }
 
-        public List<Insurer> GetAseguratePrincipal(int idClient)
+        public List<Insurer> GetInsurerToPrincipal(int idClient)
         {
             List<Insurer> list = new List<Insurer>();
             ClientesDal broker = new ClientesDal();
-            SessionBl session = new SessionBl();
-            var dtAs = broker.GetClientInsurance(idClient);
-            for (int i = 0; i < dtAs.Rows.Count; i++)
+            var dtInsurers = broker.GetClientInsurance(idClient);
+            for (int i = 0; i < dtInsurers.Rows.Count; i++)
             {
                 list.Add(new Insurer
                 {
-                    idInsurer =int.Parse(dtAs.Rows[i]["INSURER_ID"] .ToString()),
-                    NameInsurer = dtAs.Rows[i]["NAME"].ToString()
+                    idInsurer =int.Parse(dtInsurers.Rows[i]["INSURER_ID"] .ToString()),
+                    NameInsurer = dtInsurers.Rows[i]["NAME"].ToString()
                 });
             }
             return list;

@@ -70,7 +70,7 @@ namespace Insurance.Controllers.Aseguradora
         [HttpPost]
         public JsonResult SaveAseguradora(FormCollection formCollection, string IptNameAddAseguradora, string IptCodeAddAseguradora, string IptMailAddAseguradora, string IptPhoneAddAseguradora)
         {
-            bool isSuccessUser = true;
+            bool isSuccessAseguradora = true;
             var messageResult = string.Empty;
             var model = new AseguradoraModel();
             var idUser = Int32.Parse(System.Web.HttpContext.Current.Session["idUser"].ToString());
@@ -86,33 +86,33 @@ namespace Insurance.Controllers.Aseguradora
                 {
 
                     // Imagen PDF
-                    var fileFile1 = Request.Files["file1"];
+                    var logoFile = Request.Files["file1"];
 
-                    var excelUpload = HttpContext.Request.Files["IptFilecsv"];
+                    var csvUpload = HttpContext.Request.Files["IptFilecsv"];
 
-                    if (excelUpload != null)
+                    if (csvUpload != null)
                     {
-                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(excelUpload.FileName));
-                        excelUpload.SaveAs(filePath);
+                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(csvUpload.FileName));
+                        csvUpload.SaveAs(filePath);
                         model.filecsvByte = System.IO.File.ReadAllBytes(filePath);
                         System.IO.File.Delete(filePath);
                     }
 
                     // Guardar Aseguradora
                     var bl = new AseguradoraBl();
-                    isSuccessUser = bl.PostAseguradora(model, fileFile1, excelUpload, idUser);
-                    if (isSuccessUser) messageResult = ResourceMsgs.MsgSaveSuccess; else messageResult = ResourceMsgs.MsgSaveFail;
+                    isSuccessAseguradora = bl.PostAseguradora(model, logoFile, csvUpload, idUser);
+                    if (isSuccessAseguradora) messageResult = ResourceMsgs.MsgSaveSuccess; else messageResult = ResourceMsgs.MsgSaveFail;
                 }
 
             }
             catch (Exception)
             {
-                isSuccessUser = false;
+                isSuccessAseguradora = false;
                 messageResult = ResourceMsgs.MsgError;
             }
             return Json(new
             {
-                finalizado = isSuccessUser,
+                finalizado = isSuccessAseguradora,
                 mensaje = messageResult
             }, JsonRequestBehavior.AllowGet);
 
@@ -122,7 +122,7 @@ namespace Insurance.Controllers.Aseguradora
         public ActionResult SaveEditAseguradora(FormCollection formCollection, string IptNameEditAseguradora, string IptCodeEditAseguradora, string IptMailEditAseguradora, string IptPhoneEditAseguradora, string ItpActive, string IptIdInsurer)
         {
             var model = new AseguradoraModel();
-            var isSuccessUser = true;
+            var isSuccessAseguradora = true;
             var messageResult = string.Empty;
             var idUser = Int32.Parse(System.Web.HttpContext.Current.Session["idUser"].ToString());
             try
@@ -141,17 +141,15 @@ namespace Insurance.Controllers.Aseguradora
                 if (Request != null)
                 {
                     // Imagen PDF
-                    var fileFile1 = Request.Files["file1Put"];
+                    var logoFile = Request.Files["file1Put"];
 
-                    var excelUpload = HttpContext.Request.Files["IptFilecsv"];
+                    var csvUpload = HttpContext.Request.Files["IptFilecsv"];
 
                     // Verificamos si se guardara/actualizara archivo
-                    if (fileFile1 != null && fileFile1.ContentLength > 0 && !string.IsNullOrEmpty(fileFile1.FileName))
+                    if (logoFile != null && logoFile.ContentLength > 0 && !string.IsNullOrEmpty(logoFile.FileName))
                     {
-                        string fileName = fileFile1.FileName;
-                        string fileContentType = fileFile1.ContentType;
-                        byte[] fileBytes = new byte[fileFile1.ContentLength];
-                        var data = fileFile1.InputStream.Read(fileBytes, 0, Convert.ToInt32(fileFile1.ContentLength));
+                        byte[] fileBytes = new byte[logoFile.ContentLength];
+                        logoFile.InputStream.Read(fileBytes, 0, logoFile.ContentLength);
                         model.file1 = fileBytes;
                     }
                     else
@@ -160,18 +158,18 @@ namespace Insurance.Controllers.Aseguradora
                         var modelUpload = new AseguradoraModel();
 
                         // Obtenemos todas las aseguradoras
-                        var blgetLas = new AseguradoraBl();
-                        lstAseguradora = blgetLas.GetAseguradoraList();
+                        var previousBl = new AseguradoraBl();
+                        lstAseguradora = previousBl.GetAseguradoraList();
                         //Obtenermos el archivo anterior
                         modelUpload = lstAseguradora.Find(x => x.idInsurer.Equals(model.idInsurer));
 
                         model.file1 = modelUpload.file1;
                     }
 
-                    if (excelUpload.ContentLength > 0)
+                    if (csvUpload.ContentLength > 0)
                     {
-                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(excelUpload.FileName));
-                        excelUpload.SaveAs(filePath);
+                        var filePath = Path.Combine(Server.MapPath("~/Files"), Path.GetFileName(csvUpload.FileName));
+                        csvUpload.SaveAs(filePath);
                         model.filecsvByte = System.IO.File.ReadAllBytes(filePath);
                         System.IO.File.Delete(filePath);
                     }
@@ -181,9 +179,9 @@ namespace Insurance.Controllers.Aseguradora
                         var modelUpload = new AseguradoraModel();
 
                         // Obtenemos todas las aseguradoras
-                        var blgetLas = new AseguradoraBl();
-                        lstAseguradora = blgetLas.GetAseguradoraList();
-                        //Obtenermos el excel anterior
+                        var previousBl = new AseguradoraBl();
+                        lstAseguradora = previousBl.GetAseguradoraList();
+                        //Obtenermos el CSV anterior
                         modelUpload = lstAseguradora.Find(x => x.idInsurer.Equals(model.idInsurer));
 
                         model.filecsvByte = modelUpload.filecsvByte;
@@ -192,19 +190,19 @@ namespace Insurance.Controllers.Aseguradora
 
                     // Guardamos Aseguradora
                     var bl = new AseguradoraBl();
-                    isSuccessUser = bl.PutAseguradora(model, excelUpload, idUser);
-                    if (isSuccessUser) messageResult = ResourceLabel.SaveSuccess; else messageResult = ResourceLabel.MsgSaveFail;
+                    isSuccessAseguradora = bl.PutAseguradora(model, csvUpload, idUser);
+                    if (isSuccessAseguradora) messageResult = ResourceLabel.SaveSuccess; else messageResult = ResourceLabel.MsgSaveFail;
                 }
 
             }
             catch (Exception)
             {
-                isSuccessUser = false;
+                isSuccessAseguradora = false;
             }
 
             return Json(new
             {
-                finalizado = isSuccessUser,
+                finalizado = isSuccessAseguradora,
                 mensaje = messageResult
             }, JsonRequestBehavior.AllowGet);
         }

@@ -206,14 +206,14 @@ namespace Insurance.Controllers.Asociados
                     // Se obtiene imagen
                     model.image = Request.Form["IptImageAsociados"];
                     // Byte Logo
-                    var bye = Request.Form["IptLogoByte"];
+                    var logoByte = Request.Form["IptLogoByte"];
                     // Se obtiene lista de aseguradoras
                     model.lstInsurance = Array.ConvertAll(Request.Form["IptPutAssociadosListInsurance"].Split(','), int.Parse);
                     // Imagen PDF
                     var file = Request.Files["choose-filePost"];
                     // Se actualiza asociado 
                     var bl = new AsociadosBl();
-                    isSuccessAsociado = bl.PutAsociados(model, file, bye, idUser);
+                    isSuccessAsociado = bl.PutAsociados(model, file, logoByte, idUser);
                     if (isSuccessAsociado) messageResult = ResourceMsgs.MsgUpdateSucces; else messageResult = ResourceMsgs.MsgUpdateFail;
                 }
 
@@ -246,8 +246,8 @@ namespace Insurance.Controllers.Asociados
 
             try
             {
-                var lblCertificateBl = new AsociadosBl();
-                modelmail = lblCertificateBl.GetMailUser(modelmail);
+                var asociadosBl = new AsociadosBl();
+                modelmail = asociadosBl.GetMailUser(modelmail);
 
                 if (modelmail != null && modelmail.email != null)
                 {

@@ -148,9 +148,8 @@ namespace Insurance.Controllers.Certificados
                 /// </summary>
                 ViewBag.lstAseguradora = new AseguradoraBl().GetAseguradoraList();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var err = ex.Message;
             }
             return PartialView("_PutCertificado", modeldata);
         }
@@ -230,7 +229,7 @@ namespace Insurance.Controllers.Certificados
                 /// <summary>
                 /// Gets the entities insurances by client identifier.
                 /// </summary>
-                insurance = certBl.GetAseguratePrincipal(clientId);
+                insurance = certBl.GetInsurerToPrincipal(clientId);
             }
             catch (Exception ex)
             {
@@ -270,11 +269,11 @@ namespace Insurance.Controllers.Certificados
                         /// <summary>
                         /// Gets insert certificate identifier.
                         /// </summary>
-                        var IdCertificado = InserCertificate(formCollection, Request);
+                        var IdCertificado = InsertCertificate(formCollection, Request);
                         /// <summary>
                         /// Insert file pdf by user indentifier and certificate identifier.
                         /// </summary>
-                        var pdf = new CertificadosBl().InserPdf(idUser, IdCertificado);                        
+                        var pdf = new CertificadosBl().InsertPdf(idUser, IdCertificado);                        
                         if (pdf > 0)
                             /// <summary>
                             /// Update certificate with status unique field.
@@ -288,7 +287,7 @@ namespace Insurance.Controllers.Certificados
                         /// <summary>
                         /// Gets insert certificate identifier.
                         /// </summary>
-                        var post = InserCertificate(formCollection, Request);
+                        InsertCertificate(formCollection, Request);
                         msg = ResourceMsgs.MsgSaveSuccess;
                     }             
                 }                
@@ -302,12 +301,12 @@ namespace Insurance.Controllers.Certificados
         }
         
         /// <summary>
-        /// InserCertificate
+        /// InsertCertificate
         /// Insert a certificate.
         /// </summary>
         /// <param name="formCollection">The form collection.</param>
         /// <param name="Request">The request.</param>
-        private int InserCertificate(FormCollection formCollection,HttpRequestBase Request)
+        private int InsertCertificate(FormCollection formCollection,HttpRequestBase Request)
         {
             var _CertificadosBl = new CertificadosBl();
             var modeldata = new CertificateModel();
@@ -556,7 +555,7 @@ namespace Insurance.Controllers.Certificados
                 if (flagPdf)
                 {
                     var certBl = new CertificadosBl();
-                    var pdf = certBl.InserPdf(userId, Pdfid);
+                    var pdf = certBl.InsertPdf(userId, Pdfid);
                     if (pdf > 0)
                         /// <summary>
                         /// Update certificate with status unique field.

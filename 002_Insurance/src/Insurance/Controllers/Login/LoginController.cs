@@ -46,7 +46,7 @@ namespace Insurance.Controllers.Login
             try
             {
                 // Envia la liga de activacion igual que al dar de alta un asociado
-                new AsociadosController().sendMailAsociado(new SessionBl().GetfoUserByMail(mail));
+                new AsociadosController().sendMailAsociado(new SessionBl().GetInfoUserByMail(mail));
                 ViewBag.message = ResourceLabel.LblResetPasswordMail;
             }
             catch (Exception)

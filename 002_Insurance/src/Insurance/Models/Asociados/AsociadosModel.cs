@@ -3,7 +3,7 @@ using System.Web;
 
 namespace Insurance.Models.Asociados
 {
-    public class AsociadosClassName
+    public class AsociadosCuotas
     {
         public float comission { get; set; }
         public float stole { get; set; }
@@ -59,10 +59,10 @@ namespace Insurance.Models.Asociados
     public class AsociadosDetailModel
     {
         public AsociadosModel general { get; set; }
-        public Aseguradora.AsociadosAddress adrres { get; set; }
+        public Aseguradora.AsociadosAddress address { get; set; }
         public Aseguradora.AsociadosCompany company { get; set; }
         public Aseguradora.AsociadosContact contact { get; set; }
-        public AsociadosClassName classname { get; set; }
+        public AsociadosCuotas cuotas { get; set; }
         public List<Aseguradora.AseguradoraModel> lstInsurer { get; set; }
     }
 
