@@ -126,7 +126,7 @@ namespace Insurance.Controllers.Certificados
             try
             {
                 modeldata = new CertificadosBl().GetCertificateById(idCertificate);
-                modeldata.modelCerticateModal = new CertificadosBl().GetCertificatePrincipal();
+                modeldata.modelCertificateModal = new CertificadosBl().GetCertificatePrincipal();
                 /// <summary>
                 /// Validation of user Admin.
                 /// </summary>
@@ -262,7 +262,7 @@ namespace Insurance.Controllers.Certificados
                     /// <summary>
                     /// Validation to generate pdf.
                     /// </summary>
-                    flagPdf = Request.Form["IptPutCertificateId"].ToString().Trim() == string.Empty ? false : true;
+                    flagPdf = Request.Form["IptPutCertificateId"].Trim() == string.Empty ? false : true;
                     if (flagPdf)
                     {
                         var idUser = int.Parse(System.Web.HttpContext.Current.Session["idUser"].ToString());
@@ -342,8 +342,8 @@ namespace Insurance.Controllers.Certificados
                 TransBl = Request.Form["IptPostCertificateNumberGuideEmbarque"],
                 doubleembarque = doubleembarque,
                 amparaDobleContenedor = doubleembarqueSiNo,
-                tipoEmbarque = Request.Form["IptPostTipoEmbarque"] != null ? Request.Form["IptPostTipoEmbarque"].ToString() : "default",
-                medioTransporte = Request.Form["IptPostMedioTransport"] != null ? Request.Form["IptPostMedioTransport"].ToString() : "default",
+                tipoEmbarque = Request.Form["IptPostTipoEmbarque"] != null ? Request.Form["IptPostTipoEmbarque"] : "default",
+                medioTransporte = Request.Form["IptPostMedioTransport"] != null ? Request.Form["IptPostMedioTransport"] : "default",
                 Conten1Contenedor = Request.Form["IptPostConten1Contenedor"],
                 Conten1TipoContent = Request.Form["IptPostConten1TipoContent"],
                 Conten1Mercancia = Request.Form["IptPostConten1Mercancia"],
@@ -471,8 +471,8 @@ namespace Insurance.Controllers.Certificados
                         TransBl = Request.Form["IptPutCertificateNumberGuideEmbarque"],
                         doubleembarque = doubleembarque,
                         amparaDobleContenedor = doubleembarqueSiNo,
-                        tipoEmbarque = Request.Form["IptPutTipoEmbarque"] != null ? Request.Form["IptPutTipoEmbarque"].ToString() : "default",
-                        medioTransporte = Request.Form["IptPutMedioTransport"] != null ? Request.Form["IptPutMedioTransport"].ToString() : "default",
+                        tipoEmbarque = Request.Form["IptPutTipoEmbarque"] != null ? Request.Form["IptPutTipoEmbarque"] : "default",
+                        medioTransporte = Request.Form["IptPutMedioTransport"] != null ? Request.Form["IptPutMedioTransport"] : "default",
                         Conten1Contenedor = Request.Form["IptPutConten1Contenedor"],
                         Conten1TipoContent = Request.Form["IptPutConten1TipoContent"],
                         Conten1Mercancia = Request.Form["IptPutConten1Mercancia"],
@@ -551,7 +551,7 @@ namespace Insurance.Controllers.Certificados
                     flag = certBl.PutCertificados(modeldata, userId);
                     msg = flag ? ResourceMsgs.MsgUpdateSucces : ResourceMsgs.MsgUpdateFail;
                 }
-                flagPdf = Request.Form["IptPutCertificateGenerate"].ToString().Trim() == string.Empty ? false : true;                
+                flagPdf = Request.Form["IptPutCertificateGenerate"].Trim() == string.Empty ? false : true;                
                 if (flagPdf)
                 {
                     var certBl = new CertificadosBl();

@@ -73,7 +73,7 @@ namespace Insurance.Models.Certificados
         public string Iva { get; set; }
         public string PrimaNetaCobrada { get; set; }
         public string  PrimaNetaCobrada2 { get; set; }
-        public CertificateModal modelCerticateModal { get; set; }
+        public CertificateModal modelCertificateModal { get; set; }
       
 
     }
