@@ -51,8 +51,8 @@ namespace Insurance.Tests
         [Fact]
         public void TypedOutputParametersComeBackFromAProcedure()
         {
-            control.RunScript("CREATE PROCEDURE " + Unique("SP_DOBLE_") + " @numero INT, @texto VARCHAR(50) OUTPUT, @doble INT OUTPUT AS BEGIN " +
-                              "SET @texto = 'n=' + CAST(@numero AS VARCHAR(10)); SET @doble = @numero * 2; SELECT @numero AS numero; END");
+            control.RunScript("CREATE PROCEDURE " + Unique("SP_DOBLE_") + " @numero INT, @texto VARCHAR(50) OUTPUT, @doble INT OUTPUT, @userId INT = 0, @appId INT = 0 AS BEGIN " +
+                              "SET @texto = 'n=' + CAST(@numero AS VARCHAR(10)); SET @doble = @numero * 2; SELECT @numero AS numero, @userId AS userId, @appId AS appId; END");
             var name = Column(control.ListStoreProcedures(), "name").Last(n => n.StartsWith("SP_DOBLE_"));
             var manager = new RunSpParametersManager();
             manager.AgregarParametro("@numero", 21, 0, TipoDatos.Entero, eDireccion.Entrada);
@@ -70,7 +70,9 @@ namespace Insurance.Tests
             for (var i = 0; i < 3; i++)
             {
                 Assert.Equal(21, manager.RunStoreProcedureDs(name, pooled).Tables[0].Rows[0]["numero"]);
-                Assert.Equal(21, manager.RunStoreProcedureInsert(name, pooled, 2, 1).Tables[0].Rows[0]["numero"]);
+                var inserted = manager.RunStoreProcedureInsert(name, pooled, 2, 1).Tables[0].Rows[0];
+                // The insert also tells the procedure which user and application run it
+                Assert.Equal(new object[] { 21, 2, 1 }, new[] { inserted["numero"], inserted["userId"], inserted["appId"] });
             }
         }
 

@@ -124,6 +124,10 @@ namespace CoreBE
                 da.SelectCommand.Connection = CCSQL.conn;
                 da.SelectCommand.CommandText = StoreProcedureName;
                 da.SelectCommand.CommandType = CommandType.StoredProcedure;
+                //Inserta el usuario que ejecuta este SP
+                da.SelectCommand.Parameters.Add(new SqlParameter("@userId", userId));
+                //Indica que aplicacion esta ejecutando el SP
+                da.SelectCommand.Parameters.Add(new SqlParameter("@appId", appId));
                 SqlParameter oParam;
                 for (int i = 0; i < _Parametros.Count; i++)
                 {
