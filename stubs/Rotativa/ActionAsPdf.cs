@@ -42,7 +42,7 @@ namespace Rotativa
             var response = context.HttpContext.Response;
             response.ContentType = "application/pdf";
             if (!string.IsNullOrEmpty(FileName))
-                response.AddHeader("Content-Disposition", "attachment; filename=" + Path.GetFileName(FileName));
+                response.AddHeader("Content-Disposition", "attachment; filename=" + FileName);
             response.BinaryWrite(pdf);
         }
     }

@@ -100,6 +100,8 @@ namespace Insurance.Tests
             var response = session.Get("/Certificados/Downloadpdf/" + id);
             var pdf = WebSession.Bytes(response);
             Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
+            // It downloads under a plain file name, with no folder of the server in it
+            Assert.Equal("a.pdf", response.Content.Headers.ContentDisposition.FileName);
             var file = Path.GetTempFileName();
             File.WriteAllBytes(file, pdf);
             var text = Process.Start(new ProcessStartInfo("pdftotext", file + " -") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();

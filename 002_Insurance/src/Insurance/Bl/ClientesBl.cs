@@ -64,7 +64,7 @@ namespace Insurance.Bl
             }
             catch (Exception)
             {
-                result = 0;
+                throw;
             }
 
             return result > 0 ? true : false;
@@ -80,6 +80,7 @@ namespace Insurance.Bl
             }
             catch (Exception)
             {
+                throw;
             }
             return result > 0 ? true : false;
         }

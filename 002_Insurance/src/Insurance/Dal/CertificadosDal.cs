@@ -40,7 +40,7 @@ namespace Insurance.Dal
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
 
 
@@ -83,6 +83,7 @@ namespace Insurance.Dal
             }
             catch (Exception)
             {
+                throw;
             }
             return _DataResult;
         }

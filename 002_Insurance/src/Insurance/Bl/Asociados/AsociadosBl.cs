@@ -93,7 +93,7 @@ namespace Insurance.Bl.Asociados
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
             return (result>0?true: false);
         }
@@ -124,7 +124,7 @@ namespace Insurance.Bl.Asociados
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
             return result;
         }

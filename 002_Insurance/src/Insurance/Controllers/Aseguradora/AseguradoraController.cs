@@ -27,7 +27,7 @@ namespace Insurance.Controllers.Aseguradora
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             return View(lstAseguradora);
@@ -198,6 +198,7 @@ namespace Insurance.Controllers.Aseguradora
             catch (Exception)
             {
                 isSuccessAseguradora = false;
+                messageResult = ResourceMsgs.MsgError;
             }
 
             return Json(new

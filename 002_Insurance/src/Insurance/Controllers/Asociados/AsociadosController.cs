@@ -50,7 +50,7 @@ namespace Insurance.Controllers.Asociados
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             return PartialView("_GetAsociadosDetail", model);
@@ -67,7 +67,7 @@ namespace Insurance.Controllers.Asociados
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             return PartialView("_PostAsociadosDetail", lstAseguradora);

@@ -150,6 +150,7 @@ namespace Insurance.Controllers.Certificados
             }
             catch (Exception)
             {
+                throw;
             }
             return PartialView("_PutCertificado", modeldata);
         }
@@ -596,7 +597,7 @@ namespace Insurance.Controllers.Certificados
         public ActionResult Downloadpdf(string id)
         {
             var pdf = new ActionAsPdf("PreViewpdf", new { id });
-            pdf.FileName = Server.MapPath("~/Content/a.pdf");
+            pdf.FileName = "a.pdf";
             return pdf;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Web.Mvc;
 using Insurance.Bl;
@@ -51,16 +52,30 @@ namespace Insurance.Controllers.Clientes
         public JsonResult SaveClientes(ClientModel model, int[] insurers)
         {
             var idUser = int.Parse(Session["idUser"].ToString());
-            var isSuccess = new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PostClientes(model, idUser, insurers ?? new int[0]);
-            return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgSaveSuccess : ResourceMsgs.MsgSaveFail });
+            try
+            {
+                var isSuccess = new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PostClientes(model, idUser, insurers ?? new int[0]);
+                return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgSaveSuccess : ResourceMsgs.MsgSaveFail });
+            }
+            catch (Exception ex)
+            {
+                return Json(new { finalizado = false, mensaje = ex.Message });
+            }
         }
 
         [HttpPost]
         public JsonResult SaveEditClientes(ClientModel model, int[] insurers)
         {
             var idUser = int.Parse(Session["idUser"].ToString());
-            var isSuccess = IsClientOfSession(model.id) && new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PutClientes(model, idUser, insurers ?? new int[0]);
-            return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgUpdateSucces : ResourceMsgs.MsgUpdateFail });
+            try
+            {
+                var isSuccess = IsClientOfSession(model.id) && new CertificadosBl().IsAssociateOfSession(model.idAssociate) && new ClientesBl().PutClientes(model, idUser, insurers ?? new int[0]);
+                return Json(new { finalizado = isSuccess, mensaje = isSuccess ? ResourceMsgs.MsgUpdateSucces : ResourceMsgs.MsgUpdateFail });
+            }
+            catch (Exception ex)
+            {
+                return Json(new { finalizado = false, mensaje = ex.Message });
+            }
         }
     }
 }
