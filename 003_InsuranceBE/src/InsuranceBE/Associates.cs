@@ -224,7 +224,7 @@ namespace InsuranceBE
                                                 RFC, MAIL, CEL, TEL, OTHER_MAIL, NEXTEL, ADDRESS, COUNTRY, CP, STATE, CITY, COLONY, STREET, OUT_NUMBER, IN_NUMBER, 
                                                 COMPANY, RESPONSABLE, TEL_COMPANY, LADA_COMPANY, EXTENSION_COMPANY, WEB_PAGE, TURN, COMMISSION, ROT, ROT_ROBO, 
                                                 TODO_RIEZGO, PORCENTAJE, LOGO);
-            UpdateAssociateInsurer(userId, appId, ConnectionString, rowId, insurerId);
+            if (ok) UpdateAssociateInsurer(userId, appId, ConnectionString, rowId, insurerId);
 
             return ok;
         }

@@ -92,9 +92,9 @@ namespace InsuranceBE
         public int UpdateViewClient(int rowId, int enableSystem, int userId, int appId, string ConnectionString, int ASSOCIATE_ID, string FULL_NAME, string NAME, string OTHERS_NAMES, string FIRST_LAST_NAME, string SECOND_LAST_NAME, string RFC, string ADDRESS, string POSTAL_CODE, string COUNTRY, string STATE, string COLONY, string NUMBER_OUTDOOR, string NUMBER_INTERIOR, string EMAIL, string SECOND_EMAIL, string PHONE_OFFICE, string EXTENT, string WEB_SITE, string ROT, string ROT_ROBO, string TODO_RIEZGO, string PORCENTAJE, string STREET, int[] insurerId)
         {
             bool flag = UpdateClient(rowId, enableSystem, userId, appId, ConnectionString, ASSOCIATE_ID, FULL_NAME, NAME, OTHERS_NAMES, FIRST_LAST_NAME, SECOND_LAST_NAME, RFC, ADDRESS, POSTAL_CODE, COUNTRY, STATE, COLONY, NUMBER_OUTDOOR, NUMBER_INTERIOR, EMAIL, SECOND_EMAIL, PHONE_OFFICE, EXTENT, WEB_SITE, ROT, ROT_ROBO, TODO_RIEZGO, PORCENTAJE, STREET);
-            UpdateClientAssociate(userId, appId, ConnectionString, rowId, insurerId);
+            if (flag) UpdateClientAssociate(userId, appId, ConnectionString, rowId, insurerId);
 
-            return rowId;
+            return flag ? rowId : 0;
         }
 
 

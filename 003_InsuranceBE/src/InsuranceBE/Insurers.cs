@@ -146,7 +146,7 @@ namespace InsuranceBE
         {
             bool flag = UpdateInsurer(insurerId, enableSystem, userId, appId, ConnectionString, code, name, phone, mail, logo, csv);
             if (dtcsv != null)
-                flag = UpdateCsvInsurer(userId, appId, ConnectionString, insurerId, csv, dtcsv);
+                flag &= UpdateCsvInsurer(userId, appId, ConnectionString, insurerId, csv, dtcsv);
             return flag;
 
         }
